@@ -1,0 +1,7 @@
+/*
+ * Declares a callback type that takes one OccEvent and returns nothing.
+ */
+namespace OccUtil
+{
+    public delegate void OccEventSaverDelegate(OccEvent oEvent);
+}

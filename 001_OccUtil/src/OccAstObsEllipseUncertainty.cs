@@ -1,0 +1,12 @@
+/*
+ * Empty type with only a default constructor; it holds no data.
+ */
+namespace OccUtil
+{
+    public class OccAstObsEllipseUncertainty
+    {
+        public OccAstObsEllipseUncertainty()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/*
+ * Empty type with only a default constructor; it holds no state.
+ */
+namespace OccUtil
+{
+    public class OccAstObsSolveFlags
+    {
+        public OccAstObsSolveFlags()
+        {
+        }
+    }
+}
