@@ -454,8 +454,8 @@ namespace AstRepToXML
         }
 
         /// <summary>
-        /// Every loaded entry in load order. The list view rows are rebuilt from it, and the menu
-        /// handlers index it with list-view selection indices.
+        /// Every loaded entry in load order. The list view rows are rebuilt from it, each row
+        /// keeping its entry in its Tag for the menu handlers.
         /// </summary>
         List<ReportEntry> lstReports;
         /// <summary>
@@ -1549,9 +1549,9 @@ namespace AstRepToXML
             }
             oReport.R_PE = null;
 
-            // Negative reports get "M" for both codes; P and U reports go through the timing
-            // checks below.
-            if (oReport.PosNeg == "N")
+            // Negative and unknown (N and U) reports get "M" for both codes; P reports go through
+            // the timing checks below.
+            if (oReport.PosNeg != "P")
             {
                 oReport.D_EventCode = "M";
                 oReport.R_EventCode = "M";
@@ -1963,6 +1963,7 @@ namespace AstRepToXML
                 strText = " ";
             }
             listViewItem.SubItems[0].Text = strText;
+            listViewItem.Tag = oEntry;
             listViewItem.SubItems.Add(oEntry.oReport.PosNeg);
             listViewItem.SubItems.Add(oEntry.oReport.ObserverNames);
             listViewItem.SubItems.Add(oEntry.oReport.Name1);
@@ -2148,7 +2149,7 @@ namespace AstRepToXML
 
         private void deleteSelectedRecordToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            // Removes the selected entries from lstReports using the list view's selected indices.
+            // Removes the entries of the selected rows from lstReports.
             System.Windows.Forms.ListView.SelectedIndexCollection lstSelected = lvReports.SelectedIndices;
             if (lstSelected.Count == 0)
             {
@@ -2158,11 +2159,9 @@ namespace AstRepToXML
             DialogResult dlgRes;
             dlgRes = MessageBox.Show(String.Format("Are you sure you want to Remove these {0} records?", lstSelected.Count), "Remove Reports", MessageBoxButtons.YesNo);
             if (dlgRes == DialogResult.No) return;
-            // Removing from the highest index down keeps valid the lower indices still to be
-            // removed.
-            for (int ii = lstSelected.Count -1; ii >= 0; ii--)
+            foreach (ListViewItem item in lvReports.SelectedItems)
             {
-                lstReports.RemoveAt(lstSelected[ii]);
+                lstReports.Remove((ReportEntry)item.Tag);
             }
             // Only an empty list clears primaryReport; the next import then becomes primary.
             if (lstReports.Count == 0)
@@ -2190,7 +2189,7 @@ namespace AstRepToXML
                 MessageBox.Show("Error: more than one record selected.");
                 return;
             }
-            primaryReport = lstReports[lstSelected[0]];
+            primaryReport = (ReportEntry)lvReports.SelectedItems[0].Tag;
             this.Text = VersionTitle + string.Format("  EVENT: {0:yyyy-MM-dd} {1:0.0} hrs : ({2}) {3}", primaryReport.oEvent.dteEventDay, primaryReport.oEvent.EventHr, primaryReport.oEvent.Ast_Number, primaryReport.oEvent.Ast_Name);
             UpdateList();
             toolStripStatusLabel1.Text = "Primary Report set.";
@@ -2238,7 +2237,7 @@ namespace AstRepToXML
             }
             else
             {
-                OccObsReport rep = lstReports[lstSelected[0]].oReport;
+                OccObsReport rep = ((ReportEntry)lvReports.SelectedItems[0].Tag).oReport;
                 dlgDetails.Report_Location = rep.Location;
                 dlgDetails.ObsLocation = rep.Location;
                 dlgDetails.ObsRegion = rep.Region;
@@ -2400,8 +2399,8 @@ namespace AstRepToXML
                 return;
             }
             xElement xReport;
-            // The new sequence number is one above the highest already in the file: existing
-            // numbers 1, 2 and 4 give 5.
+            // The new sequence numbers follow on from the highest already in the file: existing
+            // numbers 1, 2 and 4 give 5, 6, ...
             int maxSeqNum = 0;
             foreach (OccObsReport report1 in oEvent.lstReports)
             {
@@ -2412,7 +2411,7 @@ namespace AstRepToXML
             // ToXMLe returns.
             foreach (var Report in lstReports)
             {
-                Report.oReport.SeqNum = maxSeqNum;
+                Report.oReport.SeqNum = maxSeqNum++;
                 xReport = Report.oReport.ToXMLe();
                 xObservations.child.Add(xReport);
             }
