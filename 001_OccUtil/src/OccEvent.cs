@@ -1930,6 +1930,7 @@ namespace OccUtil
 			{
 				if(this._AstOrbit == null)
 					this._AstOrbit = new OrbitKepler();
+				this._AstOrbit.oEvent = this;
 				this._AstOrbit.AstNumber = oeFrom._AstOrbit.AstNumber ;
 				this._AstOrbit.AstName = oeFrom._AstOrbit.AstName ;
 				this._AstOrbit.MA = oeFrom._AstOrbit.MA;
@@ -2112,7 +2113,7 @@ namespace OccUtil
 				throw new Exception("FATAL ERROR: No asteroid name specified.  Aborting summary file output.");
 			if(StarName.Trim() == String.Empty)
 				throw new Exception("FATAL ERROR: No star name specified.  Aborting summary file output.");
-			if(DateCal == new DateTime(1901,1,1))
+			if(DateCal == new DateTime(1900,1,1))
 				throw new Exception("FATAL ERROR: No Event date specified.  Aborting summary file output.");
 			if(this.fpOccFile.Trim() == String.Empty)
 				throw new Exception("FATAL ERROR: No occelmnt file.  Aborting summary file output.");
@@ -2394,13 +2395,13 @@ namespace OccUtil
 						Trig.DegToHMS((double)spCur.RA_BCRS, out DegInt, out MinInt, out Sec);
 						writer.Write(string.Format("        RA: {0:00} {1:00} {2:00.0000}", DegInt,MinInt,Sec));
 						Trig.DegToDMS((double)spCur.DE_BCRS, out DegInt, out MinInt, out Sec);
-						writer.WriteLine(string.Format("  DE: {0}{1:00} {2:00} {3:00.000}", ((double)DE<0 ? "-":"+"), DegInt,MinInt,Sec));
+						writer.WriteLine(string.Format("  DE: {0}{1:00} {2:00} {3:00.000}", ((double)spCur.DE_BCRS<0 ? "-":"+"), DegInt,MinInt,Sec));
 
 						writer.WriteLine(" * GCRS Astrometric position with proper motion and parallax to date of event [h,m,s ; °,',\"]");
 						Trig.DegToHMS((double)spCur.RA, out DegInt, out MinInt, out Sec);
 						writer.Write(string.Format("        RA: {0:00} {1:00} {2:00.0000}", DegInt,MinInt,Sec));
 						Trig.DegToDMS((double)spCur.DE, out DegInt, out MinInt, out Sec);
-						writer.WriteLine(string.Format("  DE: {0}{1:00} {2:00} {3:00.000}", ((double)DE<0 ? "-":"+"), DegInt,MinInt,Sec));
+						writer.WriteLine(string.Format("  DE: {0}{1:00} {2:00} {3:00.000}", ((double)spCur.DE<0 ? "-":"+"), DegInt,MinInt,Sec));
 					}
 
 					writer.WriteLine(" * position source: " + this.StarSource);
@@ -2552,7 +2553,7 @@ namespace OccUtil
 				throw new Exception("FATAL ERROR: No asteroid name specified.  Aborting summary file output.");
 			if(StarName.Trim() == String.Empty)
 				throw new Exception("FATAL ERROR: No star name specified.  Aborting summary file output.");
-			if(DateCal == new DateTime(1901,1,1))
+			if(DateCal == new DateTime(1900,1,1))
 				throw new Exception("FATAL ERROR: No Event date specified.  Aborting summary file output.");
 			if(fpMapSmall.Trim() == string.Empty)
 				throw new Exception("FATAL ERROR: no small map for this event.");
@@ -2731,7 +2732,7 @@ namespace OccUtil
 			strBaseDir = strBaseDir.Trim();
 			if(strBaseDir.Length > 0)
 			{
-				if(strBaseDir.EndsWith(Path.DirectorySeparatorChar.ToString()))
+				if(strBaseDir.EndsWith("\\"))
 				{
 					strBaseDir = strBaseDir.Substring(0,strBaseDir.Length-1);
 				}
@@ -3939,9 +3940,9 @@ namespace OccUtil
 			{
 				// The separator is added back, the reverse of ToXMLe, so base C:\Events plus
 				// stored A1\e1 becomes C:\Events\A1\e1.
-				if(strBaseDir.EndsWith(Path.DirectorySeparatorChar.ToString())==false)
+				if(strBaseDir.EndsWith("\\")==false)
 				{
-					strBaseDir += Path.DirectorySeparatorChar.ToString();
+					strBaseDir += "\\";
 				}
 			}
 			this.BaseDir = strBaseDir;
@@ -4289,7 +4290,6 @@ namespace OccUtil
 							throw(ex);
 						}
 						ok.AstNumber = templ;
-						MAfound=true;
 						break;
 
 					case "AstName":

@@ -19,8 +19,8 @@ namespace OccUtil
 	{
 		public string Name;
 		/// <summary>
-		/// The earliest and latest link dates. They are set only in LoadXML, so AddEvent and
-		/// DeleteEvent leave them unchanged.
+		/// The earliest and latest link dates. They are set in LoadXML and widened by AddEvent;
+		/// DeleteEvent leaves them unchanged.
 		/// </summary>
 		private DateTime? _DateStart;
 		private DateTime? _DateEnd;
@@ -315,6 +315,10 @@ namespace OccUtil
 					lstLinks.Insert(iPos,oNew);
 				}
 			}
+			if(_DateStart == null || oEvent.DateCal < _DateStart)
+				_DateStart = oEvent.DateCal;
+			if(_DateEnd == null || oEvent.DateCal > _DateEnd)
+				_DateEnd = oEvent.DateCal;
 			if(blnUpdate == true)
 			{
 				try

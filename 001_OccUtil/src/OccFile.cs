@@ -546,7 +546,7 @@ namespace OccUtil
 						strTemp = s[5].Trim();
 						if (strTemp == string.Empty)
 						{
-							r1.dblStarMagR = -100.0;
+							r1.dblStarMagR = null;
 						}
 						else
 						{

@@ -293,7 +293,6 @@ namespace OccUtil
             {
                 if (_MagH != value) blnModified = true;
                 _MagH = value;
-                blnModified = true;
             }
         }
 

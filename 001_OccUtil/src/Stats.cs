@@ -96,11 +96,11 @@ namespace OccUtil
                         (dblAX * dblAX - dblAY * dblAY) / 2;
                 else
                 {
-                    double dblTol;
+                    double dblTolX, dblTolY;
 
-                    // Only CovXY is kept; both sigma outputs go into one throwaway variable, and
-                    // the angle passed is a fixed literal, not A.
-                    PAtoSig(Major, Minor, 0.785398145944156, out dblTol, out dblTol, out CovXY);
+                    // Only CovXY is kept; the two sigma outputs are thrown away, and the angle
+                    // passed is a fixed literal, not A.
+                    PAtoSig(Major, Minor, 0.785398145944156, out dblTolX, out dblTolY, out CovXY);
                 }
 
                 VarX = dblAX * dblAX;
