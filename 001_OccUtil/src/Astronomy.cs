@@ -176,16 +176,16 @@ namespace OccUtil
             dbllonLunar = dbllonLunar * Math.PI / 180;
 
             // The obliquity is built in arcseconds and converted with PI/3600/180. The polynomial
-            // adds to the base value as T grows.
+            // takes from the base value as T grows.
             MeanObliquity = 84381.448;
-            MeanObliquity = MeanObliquity + (46.815 * dblT - 0.00059 * (dblT * dblT) + 0.001813 * (dblT * dblT * dblT));
+            MeanObliquity = MeanObliquity + (-46.815 * dblT - 0.00059 * (dblT * dblT) + 0.001813 * (dblT * dblT * dblT));
             MeanObliquity = MeanObliquity * Math.PI / 3600.0 / 180.0;
             MeanObliquity = Trig.Make2Pi(MeanObliquity);
 
             // Nutation in longitude is a four-term sine series in arcseconds, converted to radians
             // like the obliquity.
             NutationLongitude = -17.2 * Math.Sin(dblMeanMoon);
-            NutationLongitude = NutationLongitude - -1.32 * Math.Sin(2 * dblMeanSun);
+            NutationLongitude = NutationLongitude - 1.32 * Math.Sin(2 * dblMeanSun);
             NutationLongitude = NutationLongitude - 0.23 * Math.Sin(2 * dbllonLunar);
             NutationLongitude = NutationLongitude + 0.21 * Math.Sin(2 * dblMeanMoon);
             NutationLongitude = NutationLongitude * Math.PI / 3600.0 / 180.0;
@@ -330,7 +330,7 @@ namespace OccUtil
             // Standard altitude formula: sin(alt) = sin(lat)·sin(dec) + cos(lat)·cos(dec)·cos(H).
             dblAlt = Math.Asin( Math.Sin(ObsLat) * Math.Sin(DE) + Math.Cos(ObsLat) * Math.Cos(DE) * Math.Cos(dblH));
 
-            return Trig.Make2Pi(dblAlt);
+            return dblAlt;
         }
 
         /// <summary>
@@ -433,17 +433,18 @@ namespace OccUtil
             double dblHourAngle;
 
             // Converts geodetic latitude to the reduced latitude on the ellipsoid with semi-axes
-            // cBess_a and cBess_b. Height is scaled by cBess_a, so all outputs are in Earth radii.
+            // cBess_a and cBess_b. Height, in metres, is scaled by cBess_a in km, so all outputs
+            // are in Earth radii.
             dblGeoCen = Math.Atan2(cBess_b * Math.Tan(dblLat), cBess_a);
 
-            dblTemp = dblHeight / cBess_a;
+            dblTemp = dblHeight / 1000 / cBess_a;
 
             // dblTemp becomes the observer's distance from the equatorial plane (rho·sin of
             // geocentric latitude) and dblRho the distance from the Earth's axis, both including
             // height.
             dblTemp = dblEcc * Math.Sin(dblGeoCen) + dblTemp * Math.Sin(dblLat);
 
-            dblRho = Math.Cos(dblGeoCen) + dblHeight / cBess_a * Math.Cos(dblLat);
+            dblRho = Math.Cos(dblGeoCen) + dblHeight / 1000 / cBess_a * Math.Cos(dblLat);
 
             // Hour angle of the shadow axis at the observer is sidereal time plus longitude minus
             // the axis RA. Rotating by this angle and by the axis declination gives plane
@@ -702,7 +703,7 @@ namespace OccUtil
             // per hour to it, as in PathTimeSpan.
             dblHAngle = GST_Mid - RA + ObsLong;
 
-            dblBigRho = ObsElev / cBess_a;
+            dblBigRho = ObsElev / 1000 / cBess_a;
             // Same reduction as Bess_GeodeticToF: dblBigMu becomes the observer's height above the
             // equatorial plane and dblBigRho the distance from the axis, both in Earth radii.
             dblMu = Math.Atan2(cBess_b * Math.Tan(ObsLat), cBess_a);
@@ -878,15 +879,15 @@ namespace OccUtil
             // search started from.
             if (dblZeta <= 0) 
             {
-                while (Math.Abs(dblH0 - MinH) < .1/ 3600.0)
+                while (Math.Abs(dblH0 - MinH) > .1/ 3600.0)
                 { // .1 second difference
                     dummy = (dblH0 + MinH) /2;
                     dblH0old = dblHAngle + dummy * cMu;
                     dblZeta = dblBigMu * dblMu + dblBigRho * dblCosSinMu * Math.Cos(dblH0old);
                     if (dblZeta <= 0)
-                        MinH = dummy;
-                    else
                         dblH0 = dummy;
+                    else
+                        MinH = dummy;
                 }
             }
 
@@ -960,8 +961,6 @@ namespace OccUtil
                 ArgumentNullException ex = new ArgumentNullException("TransformEpoch: null input RA, DE, or Years.");
                 throw ex;
             }
-            if (!uRAs0.HasValue) uRAs0 = 0;
-            if (!uDE0.HasValue) uDE0 = 0;
 
             // A missing or non-positive parallax becomes 0.0001 so the radial-motion term and the
             // back-conversion of VR never divide by zero.
@@ -1000,7 +999,7 @@ namespace OccUtil
             // includes the cos(dec) factor, so no division by cos DE is needed.
             for (int i = 0; i < 3; i++)
             {
-                mu0[i] = p0[i] * uRAs0.Value + q0[i] * uDE0.Value;
+                mu0[i] = p0[i] * (uRAs0 ?? 0) + q0[i] * (uDE0 ?? 0);
             }
 
             // to radians per year

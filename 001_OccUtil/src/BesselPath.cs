@@ -556,6 +556,7 @@ namespace OccUtil
                 PathPrev = PathCurr;
 
                 TestT = T;
+                dist_Desired = PD/cBess_a;
                 // A pass ends when the gap grows, or when dist_Desired reaches CircleRadius +
                 // Major, which the below-horizon branch forces.
                 while (dist_Desired < CircleRadius + Major && closest <= PathPrev)
@@ -645,8 +646,8 @@ namespace OccUtil
             // The star's hour angle at T = 0 for this observer. Longitude is west-positive, so it
             // adds to GST − RA, and each later time adds cMu per hour.
             double GMST = GST_Mid - RA + ObsLong;
-            // Divides by cBess_a, which is in kilometres.
-            rratio = ObsElev / cBess_a;
+            // Metres to kilometres, divided by cBess_a, which is in kilometres.
+            rratio = ObsElev / 1000 / cBess_a;
             // The angle atan((b/a)·tan ObsLat). The next two lines combine it with the elevation
             // ratio to place the observer relative to the Earth's centre in Earth radii.
             tanphiprime = Math.Atan2(cBess_b * Math.Tan(ObsLat), cBess_a);
@@ -770,18 +771,18 @@ namespace OccUtil
             W0 = ObsX * sinDE + ObsY * cosDE * Math.Cos(Hprime);
             if (W0 <= 0.0)  //Shadow *center* is off Earth.
             {
-                while (Math.Abs(TestHour - MinH) < 0.0001)
+                while (Math.Abs(TestHour - MinH) > 0.0001)
                 {
                     double MidHour = (TestHour + MinH)/2.0;
                     Hprime = GMST + MidHour*cMu;
                     W0 = ObsX * sinDE + ObsY * cosDE * Math.Cos(Hprime);
                     if (W0 <= 0.0)
                     {
-                        MinH = MidHour;
+                        TestHour = MidHour;
                     }
                     else
                     {
-                        TestHour = MidHour;
+                        MinH = MidHour;
                     }
                 }
             }
