@@ -592,7 +592,7 @@ namespace OccUtil
                                     {
                                         try
                                         {
-                                            Observations.Predict_Long = ParseLongLat(lstVals[2]);
+                                            Observations.Predict_Lat = ParseLongLat(lstVals[2]);
                                         }
                                         catch (Exception e)
                                         {

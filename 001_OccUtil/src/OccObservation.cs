@@ -474,7 +474,7 @@ namespace OccUtil
           }
           else { H = -1; }
           strTemp = EventLines[0].Substring(137, 1);
-          if (strTemp != string.Empty)
+          if (strTemp.Trim() != string.Empty)
           {
             if (double.TryParse(strTemp, out dblTmp))
             {
@@ -515,7 +515,7 @@ namespace OccUtil
             S = dblTmp;
           }
           else { H = -1; }
-          if (EventLines[0].Substring(138, 1) != string.Empty)
+          if (EventLines[0].Substring(138, 1).Trim() != string.Empty)
           {
             if (!double.TryParse(EventLines[0].Substring(138, 1), out dblTmp))
               H = -1;
