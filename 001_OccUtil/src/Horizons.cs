@@ -21,6 +21,11 @@ namespace OccUtil
 	public class Horizons
 	{
 		/// <summary>
+		/// Address of the batch service that both Get methods query; a run or a test may point it
+		/// at another server, such as the stand-in on 127.0.0.1.
+		/// </summary>
+		public string BatchURL;
+		/// <summary>
 		/// Inserted verbatim into the COMMAND query value, so it must already be URL-safe; a blank
 		/// or whitespace-only value makes both Get methods throw.
 		/// </summary>
@@ -60,6 +65,7 @@ namespace OccUtil
 		/// </summary>
 		public Horizons ()
 		{
+			BatchURL = "https://ssd.jpl.nasa.gov/horizons_batch.cgi";
 			blnAsteroid = true;
 			BodyNumber = -1;
 			BodyID=string.Empty;
@@ -112,7 +118,7 @@ namespace OccUtil
 			// "1.5%20min".
 			sStep = string.Format ("{0}%20min", Step_Size.Value.TotalMinutes);
 
-			url = "https://ssd.jpl.nasa.gov/horizons_batch.cgi?batch=1&COMMAND='" + 
+			url = BatchURL + "?batch=1&COMMAND='" + 
 				BodyID + 
 				(blnAsteroid ? "%3b" : "") + 
 				"'&CENTER='500@10'&MAKE_EPHEM='YES'&TABLE_TYPE='ELEMENTS'&START_TIME='" + sStart + 
@@ -462,7 +468,7 @@ namespace OccUtil
 			sStop = string.Format ("{0:yyyy-MM-dd}%20{0:HH:mm:ss.fff}%20TDB", Stop_Time);
 			sStep = string.Format ("{0}%20min", Step_Size.Value.TotalMinutes);
 
-			url = "https://ssd.jpl.nasa.gov/horizons_batch.cgi?batch=1&COMMAND='" + 
+			url = BatchURL + "?batch=1&COMMAND='" + 
 				BodyID + 
 				(blnAsteroid? "%3b" : "") +
 			"'&MAKE_EPHEM='YES'&TABLE_TYPE='OBSERVER'&START_TIME='" +

@@ -6,6 +6,9 @@ namespace OccUtil.Tests
     /// <summary>Temporary folders and files for the tests, joined with Path.Combine.</summary>
     public static class Files
     {
+        /// <summary>The test build folder, which also holds the stand-ins from stubs/.</summary>
+        public static readonly string BinDir = Path.GetDirectoryName(new Uri(typeof(Files).Assembly.CodeBase).LocalPath);
+
         public static string TempDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
