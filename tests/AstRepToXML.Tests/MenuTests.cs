@@ -108,16 +108,22 @@ namespace AstRepToXML.Tests
             {
                 var dlg = f as dialogDetails;
                 if (dlg == null) return;
+                Assert.Equal("Hill", MainForm.Field<TextBox>(dlg, "tb_Location").Text);
+                MainForm.Field<TextBox>(dlg, "tb_Name2").Text = "C Zed";
                 MainForm.Field<TextBox>(dlg, "tb_Location").Text = " Hill top ";
+                MainForm.Field<TextBox>(dlg, "tb_Region").Text = "Cordillera";
                 MainForm.Field<TextBox>(dlg, "tb_StationID").Text = "S1";
+                MainForm.Field<TextBox>(dlg, "tb_Comments").Text = "windy";
                 MainForm.Field<CheckBox>(dlg, "cbx_Extra").Checked = false;
                 MainForm.Call(dlg, "CB_OK_Click", null, EventArgs.Empty);
             });
-            Assert.Equal("Hill top", selected.oReport.Location);
-            Assert.Equal("Andes", selected.oReport.Region);
-            Assert.Equal("S1", selected.oReport.StationID);
-            Assert.Equal("0", selected.oReport.NameExtra);
             Assert.Equal("A Lee", selected.oReport.Name1.Trim());
+            Assert.Equal("C Zed", selected.oReport.Name2);
+            Assert.Equal("0", selected.oReport.NameExtra);
+            Assert.Equal("Hill top", selected.oReport.Location);
+            Assert.Equal("Cordillera", selected.oReport.Region);
+            Assert.Equal("S1", selected.oReport.StationID);
+            Assert.Equal("windy", selected.oReport.Comments);
             Assert.All(MainForm.Reports(form).Where(r => r != selected), r => Assert.Equal("Town", r.oReport.Location));
         }
 
