@@ -237,7 +237,7 @@ namespace OccUtil
 		/// </summary>
 		private string _fpCatalogInfo;			// (optional) full-path of catalog extract for this star
 		/// <summary>
-		/// Saved with the MM/dd/yy HH:mm:ss pattern, and only when it is not null.
+		/// Saved with the MM/dd/yyyy HH:mm:ss pattern, and only when it is not null.
 		/// </summary>
 		private DateTime? _StarPosDate;			// date star position was last updated/set
 		/// <summary>
@@ -3433,8 +3433,8 @@ namespace OccUtil
 			{
 				p = new xElement();
 				p.tag = "StarPosDate";
-				// Written with a two-digit year and read back with DateTime.TryParse.
-				p.content = ((DateTime)this.StarPosDate).ToString("MM/dd/yy HH:mm:ss");
+				// Written with a four-digit year and read back with DateTime.TryParse.
+				p.content = ((DateTime)this.StarPosDate).ToString("MM/dd/yyyy HH:mm:ss");
 				xmlStar.child.Add(p);
 			}
 

@@ -1437,10 +1437,11 @@ namespace OccUtil
 				s = strRecord.Substring(511, 2).Trim();
 				if (s.Length != 0)
 				{
-					// DE correction in units of 0.001″. For example, 40 → 0.04″ → 1.939e-7 rad,
-					// added whatever the sign of DE.
+					// DE correction in units of 0.001″, taking DE's sign from column 73. For
+					// example, 40 → 0.04″ → 1.939e-7 rad.
 					double dDE = double.Parse(s);
 					dDE = (dDE * 0.001) * Math.PI / 648000.0;
+					if (strRecord.Substring(73, 1) == "-") dDE = -dDE;
 					oRec.dblDE = oRec.dblDE + dDE;
 				}
 				oRec.strDoubleCode = strRecord.Substring(514, 1).Trim();

@@ -99,8 +99,8 @@ namespace OccUtil
                     double dblTolX, dblTolY;
 
                     // Only CovXY is kept; the two sigma outputs are thrown away, and the angle
-                    // passed is a fixed literal, not A.
-                    PAtoSig(Major, Minor, 0.785398145944156, out dblTolX, out dblTolY, out CovXY);
+                    // passed is a fixed literal just short of 45 degrees, on A's diagonal.
+                    PAtoSig(Major, Minor, Math.Sign(Math.Tan(A)) * 0.785398145944156, out dblTolX, out dblTolY, out CovXY);
                 }
 
                 VarX = dblAX * dblAX;

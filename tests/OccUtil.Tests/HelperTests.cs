@@ -27,6 +27,7 @@ namespace OccUtil.Tests
         [Theory]
         [InlineData(2, 1, 0, 4, 1, 0)]
         [InlineData(2, 1, 45, 2.5, 2.5, 1.5)]
+        [InlineData(2, 1, 315, 2.5, 2.5, -1.5)]
         [InlineData(2, 1, 90, 1, 4, 0)]
         public void EllipseAndCovarianceConvert(double major, double minor, double pa, double varX, double varY, double cov)
         {

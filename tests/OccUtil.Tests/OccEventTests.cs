@@ -46,6 +46,7 @@ namespace OccUtil.Tests
             e.blnPath = true;
             e.PathDir = bas + "\\2024\\ev\\path";
             e.fpOccFile = bas + "\\2024\\ev\\path\\occ.xml";
+            e.StarPosDate = new DateTime(2031, 3, 4, 5, 6, 7);
             var x = e.ToXMLe(bas + "\\");
             Assert.Equal("2024\\ev", x.child.Find(c => c.tag == "EventDir").content);
 
@@ -54,6 +55,7 @@ namespace OccUtil.Tests
             Assert.Equal(e.EventDir, back.EventDir);
             Assert.Equal(e.fpOccFile, back.fpOccFile);
             Assert.Equal(e.DateCal, back.DateCal);
+            Assert.Equal(e.StarPosDate, back.StarPosDate);
             Assert.Equal(12.1, back.AstOrbit.MagH);
             Assert.True(back.blnPath);
             Assert.False(back.blnModified);

@@ -80,6 +80,7 @@ namespace OccUtil.Tests
             Assert.Equal(new DateTime(2024, 3, 14), r.dteEventDay);
             Assert.Equal(6.5 * 15 * Math.PI / 180, r.dblRA, 12);
             Assert.Equal(-23.25 * Math.PI / 180, r.dblDE, 12);
+            Assert.Equal((-23.25 - 0.04 / 3600) * Math.PI / 180, new OccFile(WriteTemp(text.Substring(0, 511) + "40" + text.Substring(513), ".txt")).lstEvents[0].dblDE, 12);
             Assert.Equal(0.3, r.dbldY);
             Assert.Equal(0.01, r.dblErrorMajor);
             occ.UpdateFile();
