@@ -1441,7 +1441,10 @@ namespace OccUtil
 					// example, 40 → 0.04″ → 1.939e-7 rad.
 					double dDE = double.Parse(s);
 					dDE = (dDE * 0.001) * Math.PI / 648000.0;
-					if (strRecord.Substring(73, 1) == "-") dDE = -dDE;
+					if (strRecord.Substring(73, 1) == "-")
+					{
+						dDE = -dDE;
+					}
 					oRec.dblDE = oRec.dblDE + dDE;
 				}
 				oRec.strDoubleCode = strRecord.Substring(514, 1).Trim();

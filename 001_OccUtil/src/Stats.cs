@@ -100,7 +100,8 @@ namespace OccUtil
 
                     // Only CovXY is kept; the two sigma outputs are thrown away, and the angle
                     // passed is a fixed literal just short of 45 degrees, on A's diagonal.
-                    PAtoSig(Major, Minor, Math.Sign(Math.Tan(A)) * 0.785398145944156, out dblTolX, out dblTolY, out CovXY);
+                    PAtoSig(Major, Minor, Math.Sign(Math.Tan(A)) * 0.785398145944156,
+                        out dblTolX, out dblTolY, out CovXY);
                 }
 
                 VarX = dblAX * dblAX;
