@@ -581,6 +581,7 @@ namespace AstRepToXML
             {
                 MessageBox.Show("Error loading Excel interop service < " + e.Message + ">");
                 Application.Exit();
+                return;
             }
             appExcel.Visible = false;
 
@@ -717,6 +718,13 @@ namespace AstRepToXML
             bool manual;
             bool ttoa;
 
+            // A workbook left open by a form that failed its checks is closed first.
+            if (bookExcel != null)
+            {
+                bookExcel.Close(false, missing, missing);
+                releaseObject(bookExcel);
+                bookExcel = null;
+            }
             try
             {
                 // The third argument opens the workbook read-only, so the form on disk is not
@@ -1425,7 +1433,7 @@ namespace AstRepToXML
                 {
                     throw new Exception("Error extracing Manual correction flag <" + e.Message + ">");
                 }
-                if (strValue.Contains("Manual")) manual = true;
+                if (strValue != null && strValue.Contains("Manual")) manual = true;
                 else manual = false;
             }
 
@@ -2163,10 +2171,11 @@ namespace AstRepToXML
             {
                 lstReports.Remove((ReportEntry)item.Tag);
             }
-            // Only an empty list clears primaryReport; the next import then becomes primary.
-            if (lstReports.Count == 0)
+            // A removed primary is replaced by the first remaining entry; an empty list clears
+            // primaryReport, and the next import then becomes primary.
+            if (!lstReports.Contains(primaryReport))
             {
-                primaryReport = null;
+                primaryReport = lstReports.Count == 0 ? null : lstReports[0];
             }
             UpdateList();
             toolStripStatusLabel1.Text = "Report deleted.";

@@ -281,8 +281,9 @@ namespace AstRepToXML
             {
                 xprop = new xElement();
                 xprop.tag = "Added";
-                // Produces text such as 2021-03-14 09:30 from the date's value.
-                xprop.content = string.Format("{0:yyyy}-{0:MM}-{0:dd} {0:HH}:{0:mm}", this.dteAdded);
+                // Produces text such as 2021|03|14|09:30 from the date's value, the pipe fields
+                // the constructor reads back.
+                xprop.content = string.Format("{0:yyyy}|{0:MM}|{0:dd}|{0:HH}:{0:mm}", this.dteAdded);
                 xev.child.Add(xprop);
             }
 
@@ -291,7 +292,7 @@ namespace AstRepToXML
             {
                 xprop = new xElement();
                 xprop.tag = "LastEdited";
-                xprop.content = string.Format("{0:yyyy}-{0:MM}-{0:dd} {0:HH}:{0:mm}", this.dteLastEdited);
+                xprop.content = string.Format("{0:yyyy}|{0:MM}|{0:dd}|{0:HH}:{0:mm}", this.dteLastEdited);
                 xev.child.Add(xprop);
             }
 

@@ -318,12 +318,9 @@ namespace AstRepToXML
         /// <returns></returns>
         public static string FromEscape(string strEscaped)
         {
-            // Replaces each of the same five entities everywhere, in turn; any other entity, such
-            // as a numeric character reference, is left as it is.
-            if (strEscaped.Contains("&amp;"))
-            {
-                strEscaped = strEscaped.Replace("&amp;", "&");
-            }
+            // Replaces each of the same five entities everywhere, in turn, &amp; last so that an
+            // ampersand it restores does not start another entity; any other entity, such as a
+            // numeric character reference, is left as it is.
             if (strEscaped.Contains("&gt;"))
             {
                 strEscaped = strEscaped.Replace("&gt;", ">");
@@ -339,6 +336,10 @@ namespace AstRepToXML
             if (strEscaped.Contains("&apos;"))
             {
                 strEscaped = strEscaped.Replace("&apos;", "'");
+            }
+            if (strEscaped.Contains("&amp;"))
+            {
+                strEscaped = strEscaped.Replace("&amp;", "&");
             }
             return strEscaped;
         }

@@ -61,6 +61,9 @@ namespace AstRepToXML.Tests
             Assert.Equal("Xyz", ev.Ast_Name);
             Assert.Equal(new int?[] { 1, 2, 3 }, ev.lstReports.Select(r => r.SeqNum));
             Assert.Equal("M", ev.lstReports[2].D_EventCode);
+            // an added date is written in the fields it is read from
+            ev.dteAdded = new DateTime(2024, 3, 15, 9, 30, 0);
+            Assert.Equal(new DateTime(2024, 3, 15), new OccObsEvent(ev.ToXMLe()).dteAdded);
         }
 
         [Fact]
@@ -137,6 +140,15 @@ namespace AstRepToXML.Tests
             Assert.Equal(2, MainForm.Reports(form).Count);
             Assert.DoesNotContain(selected, MainForm.Reports(form));
             Assert.Equal(2, MainForm.List(form).Items.Count);
+            // removing the primary makes the entry left primary, and the save holds it alone
+            var primary = MainForm.Field<ReportEntry>(form, "primaryReport");
+            foreach (ListViewItem item in MainForm.List(form).Items) item.Selected = item.Tag == primary;
+            MainForm.Run(form, "deleteSelectedRecordToolStripMenuItem_Click");
+            Assert.Equal(MainForm.Reports(form).Single(), MainForm.Field<ReportEntry>(form, "primaryReport"));
+            MainForm.Run(form, "saveReportsToXMLFormatToolStripMenuItem_Click");
+            var x = new xElement();
+            x.FromString(File.ReadAllText(Path.Combine(dir, "20240314_1234_Xyz_OBS.xml")), 0);
+            Assert.Single(new OccObsEvent(x.child[0]).lstReports);
         }
 
         [Fact]
