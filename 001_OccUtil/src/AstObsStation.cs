@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
@@ -82,8 +83,9 @@ namespace OccUtil
         //
         public void Init()
         {
-            // Resets every field below to null or empty; AltMeters is not among them.
+            // Resets every field below to null or empty.
             SeqNum = null;
+            AltMeters = null;
             Name1 = string.Empty;
             Name2 = string.Empty;
             NameExtra = string.Empty;
@@ -410,8 +412,9 @@ namespace OccUtil
             sbKML.Append(strOffset + "  <Point>\r\n");
             sbKML.Append(strOffset + "    <coordinates> ");
             // Longitude comes first, then latitude, then zero altitude, as KML coordinates
-            // require; a null coordinate prints as an empty string.
-            sbKML.Append(LongDeg.ToString() + ", " + LatDeg.ToString() + ",0");
+            // require, with a decimal point whatever the culture; a null coordinate prints as an
+            // empty string.
+            sbKML.Append(LongDeg?.ToString(CultureInfo.InvariantCulture) + ", " + LatDeg?.ToString(CultureInfo.InvariantCulture) + ",0");
             sbKML.Append(strOffset + "    </coordinates>\r\n");
             sbKML.Append(strOffset + "  </Point>\r\n");
             sbKML.Append(strOffset + "</Placemark>\r\n");

@@ -277,11 +277,11 @@ namespace OccUtil
             // stays entirely above or entirely below it all day.
             if (Math.Abs(dblCosH) > 1)
             { // never rises or sets.
-                // Same-sign latitude and declination is treated as circumpolar (rise 0, set -1).
-                // Otherwise the object is treated as never rising (rise -1, set 0). A zero
-                // latitude or declination has Math.Sign 0 and falls under the same-sign test only
-                // when both are zero.
-                if (Math.Sign(ObsLat) == Math.Sign(DE))
+                // cos H below -1 means the object never sinks to the horizon altitude, so it is
+                // circumpolar (rise 0, set -1); above 1 it never climbs to it (rise -1, set 0).
+                // At a pole or a declination of ±90°, marked by 2 above, same-sign latitude and
+                // declination is treated as circumpolar.
+                if (dblCosH < -1 || (dblCosH == 2 && Math.Sign(ObsLat) == Math.Sign(DE)))
                 { // always above the horizon, never sets.
                     RiseHr = 0;
                     SetHr = -1;

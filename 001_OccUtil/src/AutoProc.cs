@@ -248,6 +248,7 @@ namespace OccUtil
             p.WaitForExit();
             //
             ExitCode = p.ExitCode;
+            p.Dispose();
             // On -1 or -2 no output files are looked for, and lstFileSets stays empty.
             if (ExitCode == -1 || ExitCode == -2)
             {

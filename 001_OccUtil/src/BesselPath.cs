@@ -476,7 +476,7 @@ namespace OccUtil
         /// Determines if an observer is within the elliptical shadow.
         /// </summary>
         /// <param name="ObsLat">Observer geodetic latitude (radians)</param>
-        /// <param name="ObsLong">Observer geodetic longitude (radians, West pos, E neg)</param>
+        /// <param name="ObsLong">Observer geodetic longitude (radians, East pos, W neg)</param>
         /// <param name="ObsElev">Observer Elevation (meters)</param>
         /// <param name="StartH">Start time for search (hours) center at mid-shadow.</param>
         /// <param name="EndH">End time for search (hours) center at mid-shadow</param>
@@ -601,7 +601,7 @@ namespace OccUtil
         /// Find the minimum distance from the center of the path for an observer (at the given place).
         /// </summary>
         /// <param name="ObsLat">Geodetic Latitude (radians).</param>
-        /// <param name="ObsLong">Geodetic Longitude (radians) West positive</param>
+        /// <param name="ObsLong">Geodetic Longitude (radians) East positive</param>
         /// <param name="ObsElev">Geodetic Elevation (above Ellipsoid).</param>
         /// <param name="StartH">Start search (in hours from main event time)</param>
         /// <param name="EndH">End search (in hours from main event time)</param>
@@ -643,7 +643,7 @@ namespace OccUtil
             double denom;
             double shift;
 
-            // The star's hour angle at T = 0 for this observer. Longitude is west-positive, so it
+            // The star's hour angle at T = 0 for this observer. Longitude is east-positive, so it
             // adds to GST − RA, and each later time adds cMu per hour.
             double GMST = GST_Mid - RA + ObsLong;
             // Metres to kilometres, divided by cBess_a, which is in kilometres.

@@ -267,6 +267,9 @@ namespace OccUtil
 			// H and G are read from the single line that starts at " H=" and runs to the end of
 			// that line.
 			idx = responseElements.IndexOf (" H=");
+			if (idx < 0) {
+				throw new Exception ("No H and G found.");
+			}
 			idx_end = responseElements.IndexOf ("\n", idx);
 			tmps = responseElements.Substring (idx, idx_end - idx);
 			double magH;
@@ -299,7 +302,7 @@ namespace OccUtil
 			try {
 				// Each pass consumes one record of five trimmed lines: the epoch line, then
 				// EC/QR/IN, OM/W, MA and A. The loop stops at the $$EOE line.
-				while ((tmpLine = aLine.ReadLine ().Trim()) != null) {
+				while ((tmpLine = aLine.ReadLine ()?.Trim()) != null) {
 					if (tmpLine == "$$"+"EOE") {
 						break;
 					}
@@ -316,7 +319,7 @@ namespace OccUtil
 					// converted to MJD by Time.JDtoMJD.
 					ok.EpochMJD = Time.JDtoMJD (JD);
 
-					if ((tmpLine = aLine.ReadLine ().Trim()) == null) {
+					if ((tmpLine = aLine.ReadLine ()?.Trim()) == null) {
 						throw new Exception ("Unexpected EOF while reading elements.");
 					}
 					double T;
@@ -339,7 +342,7 @@ namespace OccUtil
 						throw new Exception ("Error extracting IN from elements<" + e.Message + ">.");
 					}
 
-					if ((tmpLine = aLine.ReadLine ().Trim()) == null) {
+					if ((tmpLine = aLine.ReadLine ()?.Trim()) == null) {
 						throw new Exception ("Unexpected EOF while reading elements.");
 					}
 					try{
@@ -355,7 +358,7 @@ namespace OccUtil
 						throw new Exception ("Error extracting W from elements<" + e.Message + ">.");
 					}
 
-					if ((tmpLine = aLine.ReadLine ().Trim()) == null) {
+					if ((tmpLine = aLine.ReadLine ()?.Trim()) == null) {
 						throw new Exception ("Unexpected EOF while reading elements.");
 					}
 					try{
@@ -364,7 +367,7 @@ namespace OccUtil
 					} catch (Exception e) {
 						throw new Exception ("Error extracting MA from elements<" + e.Message + ">.");
 					}
-						if ((tmpLine = aLine.ReadLine ().Trim()) == null) {
+						if ((tmpLine = aLine.ReadLine ()?.Trim()) == null) {
 							throw new Exception ("Unexpected EOF while reading elements.");
 						}
 						try{

@@ -10,6 +10,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using OccUtil;
 
 namespace OccUtil {
@@ -157,7 +158,7 @@ namespace OccUtil {
             else if (FileType == OccAstFile.FileTypes.CSV)    strDay   = Fields[4];
             if   (strDay   == "") {Num = -1; throw new ArgumentException ("No Day in Osculating Epoch");}
             double Day;
-            if (!Double.TryParse (strDay, out Day)) {Num = -1; throw new ArgumentException ("Error decoding Day of Osculating Epoch.");}
+            if (!Double.TryParse (strDay, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Day)) {Num = -1; throw new ArgumentException ("Error decoding Day of Osculating Epoch.");}
             // The epoch is built as the MJD of the first day of the month plus the day offset. For
             // example, year 2020, month 5 and day 15.5 give the MJD of 2020-05-01 plus 14.5. A day
             // value past the end of the month therefore still gives an MJD instead of throwing.
@@ -173,29 +174,29 @@ namespace OccUtil {
             if   (strMA    == "0") MA = null;
             else {
                 double Mtmp;
-                if (!Double.TryParse (strMA, out Mtmp)) {Num = -1; throw new ArgumentException ("Error decoding Mean Anomaly.");}
+                if (!Double.TryParse (strMA, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Mtmp)) {Num = -1; throw new ArgumentException ("Error decoding Mean Anomaly.");}
                 MA = Mtmp;
             }
             string strArgP  = String.Empty;
             if   (FileType == OccAstFile.FileTypes.Fixed4) strArgP  = strRecord.Substring (50, 11).Trim();
             else if (FileType == OccAstFile.FileTypes.CSV)    strArgP    = Fields[6];
             if   (strArgP  == "") {Num = -1; throw new ArgumentException ("No ArgP parameter.");}
-            if (!Double.TryParse (strArgP, out ArgP)) {Num = -1; throw new ArgumentException ("Error decoding ArgP.");}
+            if (!Double.TryParse (strArgP, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ArgP)) {Num = -1; throw new ArgumentException ("Error decoding ArgP.");}
             string strLongN = String.Empty;
             if   (FileType == OccAstFile.FileTypes.Fixed4) strLongN = strRecord.Substring (61, 11).Trim();
             else if (FileType == OccAstFile.FileTypes.CSV)    strLongN   = Fields[7];
             if   (strLongN == "") {Num = -1; throw new ArgumentException ("No LongN parameter.");}
-            if (!Double.TryParse (strLongN, out LongN)) {Num = -1; throw new ArgumentException ("Error decoding LongN.");}
+            if (!Double.TryParse (strLongN, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out LongN)) {Num = -1; throw new ArgumentException ("Error decoding LongN.");}
             string strInc   = String.Empty;
             if   (FileType == OccAstFile.FileTypes.Fixed4) strInc   = strRecord.Substring (72, 11).Trim();
             else if (FileType == OccAstFile.FileTypes.CSV)    strInc   = Fields[8];
             if   (strInc   == "") {Num = -1; throw new ArgumentException ("No Inc parameter.");}
-            if (!Double.TryParse (strInc, out Inc)) {Num = -1; throw new ArgumentException ("Error decoding Inc.");}
+            if (!Double.TryParse (strInc, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Inc)) {Num = -1; throw new ArgumentException ("Error decoding Inc.");}
             string strEcc   = String.Empty;
             if   (FileType == OccAstFile.FileTypes.Fixed4) strEcc   = strRecord.Substring (83, 11).Trim();
             else if (FileType == OccAstFile.FileTypes.CSV)    strEcc   = Fields[9];
             if   (strEcc   == "") {Num = -1; throw new ArgumentException ("No Ecc parameter.");}
-            if (!Double.TryParse (strEcc, out Ecc)) {Num = -1; throw new ArgumentException ("Error decoding Ecc.");}
+            if (!Double.TryParse (strEcc, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Ecc)) {Num = -1; throw new ArgumentException ("Error decoding Ecc.");}
             string strSemi  = String.Empty;
             if   (FileType == OccAstFile.FileTypes.Fixed4) strSemi  = strRecord.Substring ( 94, 13).Trim();
             else if (FileType == OccAstFile.FileTypes.CSV)    strSemi    = Fields[10];
@@ -207,7 +208,7 @@ namespace OccUtil {
             }
             else {
                 double Stmp;
-                if (!Double.TryParse (strSemi, out Stmp)) {Num = -1; throw new ArgumentException ("Error decoding Semi.");}
+                if (!Double.TryParse (strSemi, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Stmp)) {Num = -1; throw new ArgumentException ("Error decoding Semi.");}
                 Semi = Stmp;
             }
             string strMagH  = String.Empty;
@@ -218,7 +219,7 @@ namespace OccUtil {
             if   (strMagH  == "") MagH = null;
             else {
                 double MHtmp;
-                if (!Double.TryParse (strMagH, out MHtmp)) {Num = -1; throw new ArgumentException ("Error decoding MagH.");}
+                if (!Double.TryParse (strMagH, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out MHtmp)) {Num = -1; throw new ArgumentException ("Error decoding MagH.");}
                 MagH = MHtmp;
             }
             string strMagG = String.Empty;
@@ -227,7 +228,7 @@ namespace OccUtil {
             if   (strMagG  == "") MagG  = null;
             else {
                 double MGtmp;
-                if (!Double.TryParse (strMagG, out MGtmp)) {Num = -1; throw new ArgumentException ("Error decoding MagG.");}
+                if (!Double.TryParse (strMagG, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out MGtmp)) {Num = -1; throw new ArgumentException ("Error decoding MagG.");}
                 MagG = MGtmp;
             }
             string strDiamMax = String.Empty;
@@ -235,7 +236,7 @@ namespace OccUtil {
             else if (FileType == OccAstFile.FileTypes.CSV)    strDiamMax = Fields[13];
             if   (strDiamMax == "") DiamMax = null;
             else {                double DMtmp;
-                if (!Double.TryParse (strDiamMax, out DMtmp)) {Num = -1; throw new ArgumentException ("Error decoding DiamMax.");}
+                if (!Double.TryParse (strDiamMax, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out DMtmp)) {Num = -1; throw new ArgumentException ("Error decoding DiamMax.");}
                 DiamMax = DMtmp;
             }
             string strDiamMin = String.Empty;
@@ -246,7 +247,7 @@ namespace OccUtil {
             if   (strDiamMin == "") DiamMin = null;
             else {
                 double DMtmp;
-                if (!Double.TryParse (strDiamMin, out DMtmp)) {Num = -1; throw new ArgumentException ("Error decoding DiamMin.");}
+                if (!Double.TryParse (strDiamMin, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out DMtmp)) {Num = -1; throw new ArgumentException ("Error decoding DiamMin.");}
                 DiamMin = DMtmp;
             }
             // DiamSrc is stored as trimmed text without checks; Encode later rejects values longer
@@ -259,7 +260,7 @@ namespace OccUtil {
             if   (strPEU   == "") PEU   = null;
             else {
                 double PEUtmp;
-                if (!Double.TryParse (strPEU, out PEUtmp)) {Num = -1; throw new ArgumentException ("Error decoding PEU.");}
+                if (!Double.TryParse (strPEU, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out PEUtmp)) {Num = -1; throw new ArgumentException ("Error decoding PEU.");}
                 PEU = PEUtmp;
             }
             string strRings = String.Empty;
@@ -316,83 +317,83 @@ namespace OccUtil {
                 // to 30. The next line writes the fractional day as 8 characters in columns 31 to
                 // 38; for example, day 15 at noon gives "15.50000".
                 sbTmp.Append (String.Format (" {0:0000}{1,2:0}", dtEpoch.Year, dtEpoch.Month)); 
-                sbTmp.Append (String.Format ("{0:00.00000}", dtEpoch.Day + dtEpoch.TimeOfDay.TotalDays));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:00.00000}", dtEpoch.Day + dtEpoch.TimeOfDay.TotalDays));
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
                 sbTmp.Append (String.Format (",{0}", dtEpoch.Year)); 
                 sbTmp.Append (String.Format (",{0}", dtEpoch.Month)); 
-                sbTmp.Append (String.Format (",{0:0.0000000}", dtEpoch.Day + dtEpoch.TimeOfDay.TotalDays));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0:0.0000000}", dtEpoch.Day + dtEpoch.TimeOfDay.TotalDays));
             }
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
-                // A null MA is written as an 11-character zero value so the following columns stay
-                // aligned.
-                if (MA == null) sbTmp.Append (" 000.000000"); 
-                else sbTmp.Append (String.Format ("{0:0.000000000}", (double) MA).Substring(0,11));
+                // A null MA is written as "0" right-aligned in 11 characters, the text Decode
+                // reads back as null, so the following columns stay aligned.
+                if (MA == null) sbTmp.Append ("          0"); 
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.000000000}", (double) MA).Substring(0,11));
             }
-            else if (FileType == OccAstFile.FileTypes.CSV) {if (MA != null) sbTmp.Append (String.Format (",{0}", (double) MA)); else sbTmp.Append (",");}
+            else if (FileType == OccAstFile.FileTypes.CSV) {if (MA != null) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", (double) MA)); else sbTmp.Append (",0");}
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 // Angles are formatted with nine decimals and cut to the first 11 characters, so
                 // the integer width decides the precision. For example, 123.456789012 becomes
                 // "123.4567890" and 5.1 becomes "5.100000000". Fields are written without
                 // separators; Decode relies on the fixed columns alone.
-                sbTmp.Append (String.Format ("{0:0.000000000}", ArgP) .Substring (0, 11));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.000000000}", ArgP) .Substring (0, 11));
             }
-            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (",{0}", ArgP));
+            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", ArgP));
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
-                sbTmp.Append (String.Format ("{0:0.000000000}", LongN).Substring (0, 11));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.000000000}", LongN).Substring (0, 11));
             }
-            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (",{0}", LongN));
+            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", LongN));
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
-                sbTmp.Append (String.Format ("{0:0.000000000}", Inc) .Substring (0, 11));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.000000000}", Inc) .Substring (0, 11));
             }
-            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (",{0}", Inc));
+            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", Inc));
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
-                sbTmp.Append (String.Format ("{0:0.000000000}", Ecc) .Substring (0, 11));
+                sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.000000000}", Ecc) .Substring (0, 11));
             }
-            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (",{0}", Ecc));
+            else if (FileType == OccAstFile.FileTypes.CSV) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", Ecc));
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 // Semi takes 13 characters, columns 94 to 106. A null value is written as 13
                 // blanks, which Decode reads back as null when Ecc is above 0.97.
                 if (Semi == null) sbTmp.Append ("             ");
-                else sbTmp.Append (String.Format ("{0:0.00000000000}", (double) Semi).Substring (0, 13));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0:0.00000000000}", (double) Semi).Substring (0, 13));
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
-                if (Semi != null) sbTmp.Append (String.Format (",{0}", (double) Semi));
+                if (Semi != null) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0}", (double) Semi));
                 else sbTmp.Append (",");
             }
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 // Each magnitude is a space plus a 5-wide value with two decimals, 6 characters in
                 // all. For example, 15.3 gives " 15.30", and null gives 6 blanks.
                 if (MagH == null) sbTmp.Append ("      ");
-                else sbTmp.Append (String.Format (" {0,5:0.00}", (double) MagH));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, " {0,5:0.00}", (double) MagH));
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
-                if (MagH != null) sbTmp.Append (String.Format (",{0:0.00}", (double) MagH));
+                if (MagH != null) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0:0.00}", (double) MagH));
                 else              sbTmp.Append (",");
             }
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 if (MagG == null) sbTmp.Append ("      ");
-                else sbTmp.Append (String.Format (" {0,5:0.00}", (double) MagG));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, " {0,5:0.00}", (double) MagG));
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
                 if (MagG == null) sbTmp.Append (",");
-                else sbTmp.Append (String.Format (",{0:0.00}", (double) MagG));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0:0.00}", (double) MagG));
             }
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 // Diameters are a space plus a 6-wide value with one decimal, 7 characters in all.
                 // For example, 939.4 gives "  939.4".
                 if (DiamMax == null) sbTmp.Append ("       ");
-                else sbTmp.Append (String.Format (" {0,6:0.0}", (double) DiamMax));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, " {0,6:0.0}", (double) DiamMax));
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
                 if (DiamMax == null) sbTmp.Append (",");
-                else sbTmp.Append (String.Format (",{0:0.000}", (double) DiamMax));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, ",{0:0.000}", (double) DiamMax));
             }
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 // DiamMin is written only in Fixed4, matching the CSV layout that has no such
                 // column.
                 if (DiamMin == null) sbTmp.Append ("       ");
-                else sbTmp.Append (String.Format (" {0,6:0.0}", (double) DiamMin));
+                else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, " {0,6:0.0}", (double) DiamMin));
             }
             // DiamSrc must fit the 2-character Fixed4 column; this is checked for CSV output too.
             // Fixed4 pads it on the left to 2.
@@ -402,12 +403,12 @@ namespace OccUtil {
             if   (FileType == OccAstFile.FileTypes.Fixed4) {
                 if (PEU == null) sbTmp.Append ("      ");
                 else {
-                    sbTmp.Append (String.Format (" {0,5:0.00}", (double) PEU));
+                    sbTmp.Append (String.Format (CultureInfo.InvariantCulture, " {0,5:0.00}", (double) PEU));
                 }
 
             }
             else if (FileType == OccAstFile.FileTypes.CSV) {
-                if (PEU != null) sbTmp.Append (String.Format ("," + "{0:0.000000}", (double) PEU));
+                if (PEU != null) sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "," + "{0:0.000000}", (double) PEU));
                 else sbTmp.Append (",");
             }
             // Counts above 9 would not fit the single Fixed4 column, so both formats reject them.
@@ -497,6 +498,7 @@ namespace OccUtil {
         /// </summary>
         private void Cleanup() {
             lstElements = new List<OccAstRecord>();
+            NumCount = 0;
             strOccFP = "";
             fs = null;
         }
@@ -541,11 +543,13 @@ namespace OccUtil {
                 while (!srAstFile.EndOfStream) {
                     try {strLine = srAstFile.ReadLine();}
                     catch (Exception exc) {
+                       srAstFile.Close(); Cleanup();
                        throw new IOException ("Error reading line of AsteroidElements file <" + exc.Message + ">");
                     }
                     OccAstRecord oeTmp = new OccAstRecord();
                     try {oeTmp.Decode (strLine, FileTypes.CSV);}
                     catch (Exception exc) {
+                       srAstFile.Close(); Cleanup();
                        throw new Exception ("Error decoding line of asteroid elements file <" + exc.Message + ">");
                     }
                     lstElements.Add (oeTmp);
@@ -572,7 +576,7 @@ namespace OccUtil {
 
                 OccAstRecord oeElements;
                 // now open file and read all the elements
-                try {fs = File.Open (strFP, FileMode.Open, FileAccess.ReadWrite);}
+                try {fs = File.Open (strFP, FileMode.Open, FileAccess.Read, FileShare.Read);}
                 catch (Exception exc) {
                    Cleanup();
                    IOException ioeOpen = new IOException ("Error opening Occult asteroid element file <" + strFP + ">.", exc);
@@ -586,6 +590,7 @@ namespace OccUtil {
                         if (Read (oeElements) == null) throw new Exception ("Unexpected EOF while reading AsteroidElements file.");
                     }
                     catch (Exception exc) {
+                       Close();
                        throw new IOException ("Error reading line of AsteroidElements file <" + exc.Message + ">");
                     }
                     lstElements.Add (oeElements);
@@ -728,7 +733,7 @@ namespace OccUtil {
             }
 
             // Fixed4 output reopens the existing file and overwrites it in place from byte 0, one
-            // 145-byte record at a time.
+            // 145-byte record at a time, then cuts the file after the last record.
             if (FileType == FileTypes.Fixed4) {
                 try {fs = File.Open (strOccFP, FileMode.Open, FileAccess.ReadWrite);}
                 catch (Exception exc) {
@@ -741,6 +746,7 @@ namespace OccUtil {
                 for (int Cnt = 0; Cnt < lstElements.Count; Cnt++) {
                     try {strRecord = lstElements[Cnt].Encode (FileTypes.Fixed4);}
                     catch (Exception exc) {
+                       fs.Close(); fs = null;
                        throw new IOException ("Error encoding asteroid element record <" + exc.Message + ">.");
                     }
                     // Exactly RecordSize characters are taken from each encoded line, so Encode's
@@ -748,13 +754,16 @@ namespace OccUtil {
                     // throw.
                     try {int ByteCount = utf8.GetBytes (strRecord, 0, RecordSize, bRecord, 0);}
                     catch (Exception exc) {
+                       fs.Close(); fs = null;
                        throw new IOException ("Error converting ASCII string to bytes <" + exc.Message + ">.");
                     }
                     try {WriteRaw (bRecord, RecordSize);}
                     catch (Exception exc) {
+                       fs.Close(); fs = null;
                        throw new IOException ("Error writing bytes for record <" + exc.Message + ">.");
                     }
                 }
+                fs.SetLength (fs.Position);
                 fs.Close();
                 fs = null;
             }
@@ -770,6 +779,7 @@ namespace OccUtil {
                 for (int Cnt = 0; Cnt < lstElements.Count; Cnt++) {
                     try {strRecord = lstElements[Cnt].Encode (FileTypes.CSV);}
                     catch (Exception exc) {
+                       sr.Close();
                        throw new IOException ("Error encoding asteroid element record <" + exc.Message + ">.");
                     }
                     sr.WriteLine (strRecord);
@@ -832,14 +842,14 @@ namespace OccUtil {
             DiamMax = null;
             if (strDiamMax != String.Empty) {
                 double Diam;
-                if (!Double.TryParse (strDiamMax, out Diam)) {Num = -1; throw new ArgumentException ("Error decoding max asteroid diameter.");}
+                if (!Double.TryParse (strDiamMax, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Diam)) {Num = -1; throw new ArgumentException ("Error decoding max asteroid diameter.");}
                 DiamMax = Diam;
             }
             string strDiamMin = strRecord.Substring (15,  7).Trim();
             DiamMin = null;
             if (strDiamMin != String.Empty) {
                 double Diam;
-                if (!Double.TryParse (strDiamMin, out Diam)) {Num = -1; throw new ArgumentException ("Error decoding min asteroid diameter.");}
+                if (!Double.TryParse (strDiamMin, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Diam)) {Num = -1; throw new ArgumentException ("Error decoding min asteroid diameter.");}
                 DiamMin = Diam;
             }
             Source = strRecord.Substring (22,  2).Trim();
@@ -848,18 +858,18 @@ namespace OccUtil {
         public string Encode() {
             // Encode as fixed-width ascii string per occ spec.
             if (Num < 0) throw new ArgumentException ("No data to encode.");
-            // Encode writes the number in 7 columns and each diameter in 7 columns with one
-            // decimal, using 7 blanks when a diameter is null.
-            System.Text.StringBuilder sbTmp = new System.Text.StringBuilder (String.Format ("{0,7}", Num));
+            // Encode writes the number in 7 columns and a blank, then each diameter in 7 columns
+            // with one decimal, using 7 blanks when a diameter is null, in the columns Decode reads.
+            System.Text.StringBuilder sbTmp = new System.Text.StringBuilder (String.Format ("{0,7} ", Num));
             if (DiamMax == null) sbTmp.Append ("       ");
-            else sbTmp.Append (String.Format ("{0,7:0.0}", (double) DiamMax));
+            else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0,7:0.0}", (double) DiamMax));
             if (DiamMin == null) sbTmp.Append ("       ");
-            else sbTmp.Append (String.Format ("{0,7:0.0}", (double) DiamMin));
-            // Source is cut or left-padded to 2 characters. With the trailing CR LF, the line
-            // totals 7+7+7+2+2 = 25 characters.
+            else sbTmp.Append (String.Format (CultureInfo.InvariantCulture, "{0,7:0.0}", (double) DiamMin));
+            // Source is cut or left-padded to 2 characters. With the trailing line feed, the line
+            // totals 7+1+7+7+2+1 = 25 characters.
             if (Source.Length > 2) sbTmp.Append (Source.Substring (0, 2));
             else sbTmp.Append (Source.PadLeft(2));
-            sbTmp.Append ("\r\n");
+            sbTmp.Append ("\n");
             return sbTmp.ToString();
         }
     }

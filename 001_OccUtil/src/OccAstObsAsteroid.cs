@@ -126,6 +126,7 @@ namespace OccUtil
             d2Y = null;
             d3Y = null;
             Parallax = null;
+            dParallax = null;
             DiameterKM = null;
             Mv = null;
         }

@@ -176,9 +176,9 @@ namespace OccUtil
                         strTemp = lstVals[7].Trim();
                         if (strTemp != string.Empty)
                         {
-                            // Only the exact text "0" means false. Any other non-blank value,
-                            // including "False", sets ShapeCentered to true.
-                            if (strTemp == "0")
+                            // "0" or "False" in any case means false. Any other non-blank value
+                            // sets ShapeCentered to true.
+                            if (strTemp == "0" || string.Equals(strTemp, "False", StringComparison.OrdinalIgnoreCase))
                                 posPrimary.ShapeCentered = false;
                             else
                                 posPrimary.ShapeCentered = true;

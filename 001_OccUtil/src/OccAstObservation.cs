@@ -225,11 +225,11 @@ namespace OccUtil
                                 case "Star":
                                     // <Star>XZ2203|GSC|G53M000329|635-0081154|4.138567E+001|1.673180E+001|7.636363E+001|7.603678E+001|3.239261E+000|0|4.1385562957083347E+001|1.6731428194776249E+001|9.639704E+000|8.943069E+000|7.985730E+000</Star>
                                     lstVals = StringUtil.ParsePSV(d.content);
-                                    // At least 16 fields are required. Fields 0 to 3 are
+                                    // At least 15 fields are required. Fields 0 to 3 are
                                     // identifiers copied as trimmed text, 4 to 8 are position,
                                     // position errors and diameter, 9 is the issue flag, and 10 to
                                     // 14 are apparent position and three magnitudes.
-                                    if (lstVals.Count < 16) throw new ArgumentException("Not enough PSV fields in <Star> element of <Event>: [" + d.content + "]");
+                                    if (lstVals.Count < 15) throw new ArgumentException("Not enough PSV fields in <Star> element of <Event>: [" + d.content + "]");
 
                                     // A fresh star object replaces any earlier one, so a second
                                     // <Star> discards every value from the first, including fields
@@ -894,9 +894,9 @@ namespace OccUtil
         public static double ParseLongLat(string strField)
         {
             double dblLongLat;
-            // The first character is always dropped before splitting and serves only as the sign.
-            // At least three parts must remain after it, and any extra parts are ignored.
-            string[] strDMS = strField.Substring(1).Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
+            // A leading sign is dropped before splitting, so signed and unsigned values both work.
+            // At least three parts must remain, and any extra parts are ignored.
+            string[] strDMS = strField.TrimStart('+', '-').Split(new char[0], StringSplitOptions.RemoveEmptyEntries);
             if (strDMS.Length < 3)
             {
                 throw new ArgumentException("Error parsing Longitude/Latitude <" + strField + ">.");

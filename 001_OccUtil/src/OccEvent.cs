@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.Globalization;
 using System.Text;
 
 namespace OccUtil
@@ -80,7 +81,7 @@ namespace OccUtil
         private string _Priority;               // used to flag asteroid for special attention
 		/// <summary>
 		/// Init sets a placeholder in the year 1900 as the unset value. It is saved as MM/dd/yyyy
-		/// HH:mm:ss text and read back with DateTime.TryParse.
+		/// HH:mm:ss text and read back with DateTime.TryParse, both in the invariant culture.
 		/// </summary>
 		private DateTime _DateCal;				// (UT) calendar date (and time only when known)
 		/// <summary>
@@ -2644,7 +2645,7 @@ namespace OccUtil
 					{
 						for(int i=0; i < this.Satellites.Count; i++)
 						{
-							if(this.Satellites[i].EventSat.blnPath)
+							if(this.Satellites[i].EventSat != null && this.Satellites[i].EventSat.blnPath)
 							{
 								writer.WriteLine((outcnt>0 ? ", " : "") + "            <a href=\"" + 
 									Path.GetFileName(this.Satellites[i].EventSat.fpMapLarge) + "\">" +
@@ -2757,8 +2758,8 @@ namespace OccUtil
             p = new xElement();
 			p.tag = "DateCal";
 			// Dates are written with a fixed month/day/year pattern and read back with
-			// DateTime.TryParse.
-			p.content = DateCal.ToString("MM/dd/yyyy HH:mm:ss");
+			// DateTime.TryParse, both in the invariant culture.
+			p.content = DateCal.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 			xmlEvent.child.Add(p);
 
 			// DateMJD
@@ -2774,7 +2775,7 @@ namespace OccUtil
 			{
                 p = new xElement();
 				p.tag = "DateAdded";
-				p.content = DateAdded.ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = DateAdded.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlEvent.child.Add(p);
 			}
 
@@ -2896,10 +2897,10 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					// The +1 skips the separator after the base. FromXMLe adds the base back with
-					// a trailing separator to rebuild the full path.
+					// a trailing separator to rebuild the full path; an empty base keeps it whole.
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
             
@@ -3089,7 +3090,7 @@ namespace OccUtil
 
 				p = new xElement();
 				p.tag = "FitDate";
-				p.content = AstOrbit.FitDate.ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = AstOrbit.FitDate.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlKep.child.Add(p);
 
 				p = new xElement();
@@ -3104,12 +3105,12 @@ namespace OccUtil
 
 				p = new xElement();
 				p.tag = "ObsFirst";
-				p.content = AstOrbit.ObsFirst.ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = AstOrbit.ObsFirst.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlKep.child.Add(p);
 
 				p = new xElement();
 				p.tag = "ObsLast";
-				p.content = AstOrbit.ObsLast.ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = AstOrbit.ObsLast.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlKep.child.Add(p);
 
 				p = new xElement();
@@ -3143,7 +3144,7 @@ namespace OccUtil
 					}
 
 					// cut directory down to not include base path
-					if(p.content.Length > strBaseDir.Length)
+					if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 					{
 						p.content = p.content.Substring(strBaseDir.Length+1);
 					}
@@ -3286,7 +3287,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3312,7 +3313,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3338,7 +3339,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3364,7 +3365,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3390,7 +3391,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3416,7 +3417,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3434,7 +3435,7 @@ namespace OccUtil
 				p = new xElement();
 				p.tag = "StarPosDate";
 				// Written with a four-digit year and read back with DateTime.TryParse.
-				p.content = ((DateTime)this.StarPosDate).ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = ((DateTime)this.StarPosDate).ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlStar.child.Add(p);
 			}
 
@@ -3529,7 +3530,7 @@ namespace OccUtil
 			xElement p;
             p = new xElement();
 			p.tag = "PathDate";
-			p.content = PathDate.ToString("MM/dd/yyyy HH:mm:ss");
+			p.content = PathDate.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 			xmlPath.child.Add(p);
 
 			p = new xElement();
@@ -3549,7 +3550,7 @@ namespace OccUtil
 			}
 
 			// cut directory down to not include base path
-			if(p.content.Length > strBaseDir.Length)
+			if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 			{
 				p.content = p.content.Substring(strBaseDir.Length+1);
 			}
@@ -3686,7 +3687,7 @@ namespace OccUtil
 			}
 
 			// cut directory down to not include base path
-			if(p.content.Length > strBaseDir.Length)
+			if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 			{
 				p.content = p.content.Substring(strBaseDir.Length+1);
 			}
@@ -3711,7 +3712,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3723,7 +3724,7 @@ namespace OccUtil
 			{
 				p = new xElement();
 				p.tag = "PathStartTime";
-				p.content = ((DateTime)this.PathStartTime).ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = ((DateTime)this.PathStartTime).ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlPath.child.Add(p);
 			}
 
@@ -3732,7 +3733,7 @@ namespace OccUtil
 			{
 				p = new xElement();
 				p.tag = "PathEndTime";
-				p.content = ((DateTime)this.PathEndTime).ToString("MM/dd/yyyy HH:mm:ss");
+				p.content = ((DateTime)this.PathEndTime).ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 				xmlPath.child.Add(p);
 			}
 
@@ -3754,7 +3755,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3779,7 +3780,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3813,7 +3814,7 @@ namespace OccUtil
 					}
 
 					// cut directory down to not include base path
-					if(p.content.Length > strBaseDir.Length)
+					if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 					{
 						p.content = p.content.Substring(strBaseDir.Length+1);
 					}
@@ -3873,7 +3874,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3898,7 +3899,7 @@ namespace OccUtil
 				}
 
 				// cut directory down to not include base path
-				if(p.content.Length > strBaseDir.Length)
+				if(strBaseDir.Length > 0 && p.content.Length > strBaseDir.Length)
 				{
 					p.content = p.content.Substring(strBaseDir.Length+1);
 				}
@@ -3987,7 +3988,7 @@ namespace OccUtil
 						break;
                     case "DateCal":
 						DateTime tempd;
-						if(DateTime.TryParse(xmlChild.content,out tempd) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempd) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for DateCal xml content.");
@@ -4006,7 +4007,7 @@ namespace OccUtil
 						this.DateMJD = tempdd;
                         break;
                     case "DateAdded":
-						if(DateTime.TryParse(xmlChild.content,out tempd) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempd) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for DateAdded xml content.");
@@ -4447,7 +4448,7 @@ namespace OccUtil
 						break;
 
 					case "FitDate":
-						if(DateTime.TryParse(xmlChild.content, out tempdat) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempdat) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for FitDate xml content.");
@@ -4482,7 +4483,7 @@ namespace OccUtil
 						break;
 
 					case "ObsFirst":
-						if(DateTime.TryParse(xmlChild.content, out tempdat) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempdat) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for ObsFirst xml content.");
@@ -4492,7 +4493,7 @@ namespace OccUtil
 						break;
 
 					case "ObsLast":
-						if(DateTime.TryParse(xmlChild.content, out tempdat) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempdat) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for ObsLast xml content.");
@@ -4748,7 +4749,7 @@ namespace OccUtil
 
 					case "StarPosDate":
 						DateTime tempd2;
-						if(DateTime.TryParse(xmlChild.content,out tempd2) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempd2) == false)
 						{
 							throw new ArgumentException("Invalid value for StarPosDate xml content.");
 						}
@@ -4819,7 +4820,7 @@ namespace OccUtil
 				{
 					case "PathDate":
 						DateTime tempd2;
-						if(DateTime.TryParse(xmlChild.content,out tempd2) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempd2) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for PathDate xml content.");
@@ -5040,7 +5041,7 @@ namespace OccUtil
 
 					case "PathStartTime":
 						DateTime tempdt;
-						if(DateTime.TryParse(xmlChild.content,out tempdt) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempdt) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for PathStartTime xml content.");
@@ -5050,7 +5051,7 @@ namespace OccUtil
 						break;
 
 					case "PathEndTime":
-						if(DateTime.TryParse(xmlChild.content,out tempdt) == false)
+						if(DateTime.TryParse(xmlChild.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out tempdt) == false)
 						{
 							ArgumentException ex;
 							ex = new ArgumentException("Invalid value for PathEndTime xml content.");

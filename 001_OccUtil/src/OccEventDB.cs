@@ -220,7 +220,11 @@ namespace OccUtil
 			try
 			{ objStreamWriter = new StreamWriter(this.fpEventDB); }
 			catch(Exception e)
-			{ throw new IOException("Error Updating EventDB File: unable to create EventDB file. <" + this.fpEventDB + "> (" + e.Message + ")."); }
+			{
+				if(fpBackup != "")
+					File.Move(fpBackup,this.fpEventDB);
+				throw new IOException("Error Updating EventDB File: unable to create EventDB file. <" + this.fpEventDB + "> (" + e.Message + ").");
+			}
 			try
 			{
 				objStreamWriter.WriteLine("<EventDB>");
@@ -243,6 +247,7 @@ namespace OccUtil
 				// back in its place.
 				try
 				{
+					objStreamWriter.Dispose();
 					if(File.Exists(this.fpEventDB))
 						File.Delete(this.fpEventDB);
 					File.Copy(fpBackup,this.fpEventDB);
@@ -269,6 +274,8 @@ namespace OccUtil
 		// Add a new event to the database
 		public bool AddEvent(OccEvent oEvent)
 		{
+			if(oEvent == null)
+				throw new ArgumentException("Error adding event to Event Year: null object pointer.");
 			// The year comes from DateCal. If that year is not loaded, the method returns false
 			// and nothing is changed.
 			int iYear = oEvent.DateCal.Year;
@@ -284,8 +291,6 @@ namespace OccUtil
 			if(oyFind == null)
 				return false;
 
-			if(oEvent == null)
-				throw new ArgumentException("Error adding event to Event Year: null object pointer.");
 			// A DateCal in year 1900 is treated as unset.
 			if(oEvent.DateCal.Year == 1900)
 				throw new ArgumentException("Error adding event to Event Year: DateCal not set.");
@@ -298,10 +303,10 @@ namespace OccUtil
 			if(oEvent.StarName.Trim() == "")
 				throw new ArgumentException("Error adding event to Event Year: Asteroid name not set.");
 
-			// The event takes the current LastID and the counter advances. For example, with
-			// LastID 10 the event gets ID 10, LastID becomes 11 here and becomes 12 after a
-			// successful add below. OccEventSet.AddEvent rejects IDs below 1.
-			oEvent.EventID = LastID++;
+			// LastID is the last ID used, so the event takes the next one. For example, with
+			// LastID 10 the event gets ID 11, and LastID becomes 11 after a successful add below.
+			// OccEventSet.AddEvent rejects IDs below 1.
+			oEvent.EventID = LastID + 1;
 			if(oyFind.oSet.GetEvent(oEvent.EventID) != null)
 				throw new Exception("EventID already exists for this Event Year");
 
@@ -439,6 +444,8 @@ namespace OccUtil
 		{
 			if(fpEventSet.Trim() == String.Empty)
 				throw new ArgumentException("File pointer for event set is empty.");
+			Year = in_Year;
+			this.fpEventSet = fpEventSet;
 			oSet = new OccEventSet(fpEventSet,Year.ToString(),"","");
 			try
 			{ oSet.LoadXML(); }

@@ -6,6 +6,7 @@
  */
 using System;
 using System.IO;
+using System.Globalization;
 using System.Text;
 
 namespace OccUtil
@@ -196,9 +197,8 @@ namespace OccUtil
 						blnFoundXMLPtr = true;
 						break;
 					case "DateCal":
-						// DateTime.TryParse uses the current culture. ToXMLe writes month first,
-						// so the round trip relies on a culture that reads that order.
-						if(!(DateTime.TryParse(xTemp.content,out this.DateCal)))
+						// Read with the invariant culture, month first, as ToXMLe writes it.
+						if(!(DateTime.TryParse(xTemp.content,CultureInfo.InvariantCulture,DateTimeStyles.None,out this.DateCal)))
 							throw new ArgumentException("Invalid value for DateCal xml content.<" + xTemp.content + ">");
 						blnFoundDateCal = true;
 						break;
@@ -228,7 +228,7 @@ namespace OccUtil
 			eTemp.tag = "DateCal";
 			// Fractional seconds are dropped, so a reloaded DateCal can be slightly earlier than
 			// the one written.
-			eTemp.content = this.DateCal.ToString("MM/dd/yyyy HH:mm:ss");
+			eTemp.content = this.DateCal.ToString("MM/dd/yyyy HH:mm:ss",CultureInfo.InvariantCulture);
 			eEvent.child.Add(eTemp);
 
 			eTemp = new xElement();

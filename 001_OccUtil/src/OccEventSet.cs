@@ -306,14 +306,13 @@ namespace OccUtil
 				// list is already in date order. Links loaded out of order, or appended with
 				// blnSort false, break that assumption.
 				int iPos = lstLinks.BinarySearch(oNew);
-				// A non-negative result means a link with the same DateCal already exists. In that
-				// case the new link is not inserted, although its event file may already have been
-				// written.
+				// A non-negative result means a link with the same DateCal already exists; the new
+				// link is inserted beside it.
 				if(iPos < 0)
 				{
 					iPos = ~iPos;
-					lstLinks.Insert(iPos,oNew);
 				}
+				lstLinks.Insert(iPos,oNew);
 			}
 			if(_DateStart == null || oEvent.DateCal < _DateStart)
 				_DateStart = oEvent.DateCal;

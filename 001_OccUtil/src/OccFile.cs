@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Globalization;
 
 namespace OccUtil
 {
@@ -388,10 +389,9 @@ namespace OccUtil
 							throw new Exception("wrong number of fields in <Elements> section.");
 						}
 						r1.strSource = s[0].Trim();
-						// double.TryParse without a format provider uses the current culture, the
-						// same culture String.Format uses in EncodeXML. A file therefore reads
-						// back reliably only under the culture that wrote it.
-						if (!double.TryParse(s[1], out r1.dblDuration))
+						// Numbers are read with the invariant culture, the same culture
+						// String.Format uses in EncodeXML, so the comma only separates fields.
+						if (!double.TryParse(s[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblDuration))
 						{
 							throw new Exception("error decoding duration <" + s[1] + ">");
 						}
@@ -411,39 +411,39 @@ namespace OccUtil
 						// constructor throw ArgumentOutOfRangeException, which Read wraps as an
 						// IOException.
 						r1.dteEventDay = new DateTime(Y, M, D);
-						if (!double.TryParse(s[5], out r1.dblMidTime))
+						if (!double.TryParse(s[5], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblMidTime))
 						{
 							throw new Exception("error decoding UT of closest approach <" + s[5] + ">");
 						}
-						if (!double.TryParse(s[6], out r1.dblXatMin))
+						if (!double.TryParse(s[6], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblXatMin))
 						{
 							throw new Exception("error decoding min X <" + s[6] + ">");
 						}
-						if (!double.TryParse(s[7], out r1.dblYatMin))
+						if (!double.TryParse(s[7], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblYatMin))
 						{
 							throw new Exception("error decoding min Y <" + s[7] + ">");
 						}
-						if (!double.TryParse(s[8], out r1.dbldX))
+						if (!double.TryParse(s[8], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbldX))
 						{
 							throw new Exception("error decoding dX <" + s[8] + ">");
 						}
-						if (!double.TryParse(s[9], out r1.dbldY))
+						if (!double.TryParse(s[9], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbldY))
 						{
 							throw new Exception("error decoding dY <" + s[9] + ">");
 						}
-						if (!double.TryParse(s[10], out r1.dbld2X))
+						if (!double.TryParse(s[10], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbld2X))
 						{
 							throw new Exception("error decoding d2X <" + s[10] + ">");
 						}
-						if (!double.TryParse(s[11], out r1.dbld2Y))
+						if (!double.TryParse(s[11], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbld2Y))
 						{
 							throw new Exception("error decoding d2Y <" + s[11] + ">");
 						}
-						if (!double.TryParse(s[12], out r1.dbld3X))
+						if (!double.TryParse(s[12], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbld3X))
 						{
 							throw new Exception("error decoding d3X <" + s[12] + ">");
 						}
-						if (!double.TryParse(s[13], out r1.dbld3Y))
+						if (!double.TryParse(s[13], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbld3Y))
 						{
 							throw new Exception("error decoding d3Y <" + s[13] + ">");
 						}
@@ -458,19 +458,19 @@ namespace OccUtil
 						{
 							throw new Exception("wrong number of fields in <Earth> section.");
 						}
-						if (!double.TryParse(s[0], out r1.dblSubstellarLong))
+						if (!double.TryParse(s[0], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblSubstellarLong))
 						{
 							throw new Exception("error decoding substellar long <" + s[0] + ">");
 						}
-						if (!double.TryParse(s[1], out r1.dblSubstellarLat))
+						if (!double.TryParse(s[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblSubstellarLat))
 						{
 							throw new Exception("error decoding substellar lat <" + s[1] + ">");
 						}
-						if (!double.TryParse(s[2], out r1.dblSubsolarLong))
+						if (!double.TryParse(s[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblSubsolarLong))
 						{
 							throw new Exception("error decoding subsolar long <" + s[2] + ">");
 						}
-						if (!double.TryParse(s[3], out r1.dblSubsolarLat))
+						if (!double.TryParse(s[3], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblSubsolarLat))
 						{
 							throw new Exception("error decoding subsolar lat <" + s[3] + ">");
 						}
@@ -486,7 +486,7 @@ namespace OccUtil
 							throw new Exception("wrong number of fields in <Star> section.");
 						}
 						r1.strStarName = s[0].Trim();
-						if (!double.TryParse(s[1], out r1.dblRA))
+						if (!double.TryParse(s[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblRA))
 						{
 							throw new Exception("error decoding RA <" + s[1] + ">");
 						}
@@ -494,7 +494,7 @@ namespace OccUtil
 						// then × π/180. For example, 6.5 h → 97.5° → 1.7017 rad.
 						r1.dblRA = r1.dblRA * 15.0;
 						r1.dblRA = r1.dblRA * Math.PI / 180.0;
-						if (!double.TryParse(s[2], out r1.dblDE))
+						if (!double.TryParse(s[2], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblDE))
 						{
 							throw new Exception("error decoding DE <" + s[2] + ">");
 						}
@@ -509,7 +509,7 @@ namespace OccUtil
 						else
 						{
 							double bmag;
-							if (!double.TryParse(strTemp, out bmag))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out bmag))
 							{
 								throw new Exception("error decoding Star Bmag <" + strTemp + ">");
 							}
@@ -530,7 +530,7 @@ namespace OccUtil
 						else
 						{
 							double vmag;
-							if (!double.TryParse(strTemp, out vmag))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out vmag))
 							{
 								throw new Exception("error decoding Star Vmag <" + strTemp + ">");
 							}
@@ -551,7 +551,7 @@ namespace OccUtil
 						else
 						{
 							double rmag;
-							if (!double.TryParse(strTemp, out rmag))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out rmag))
 							{
 								throw new Exception("error decoding Star Rmag <" + strTemp + ">");
 							}
@@ -564,7 +564,7 @@ namespace OccUtil
 								r1.dblStarMagR = rmag;
 							}
 						}
-						if (!double.TryParse(s[6], out r1.dblStarDiam))
+						if (!double.TryParse(s[6], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblStarDiam))
 						{
 							throw new Exception("error decoding Star diameter <" + strTemp + ">");
 						}
@@ -581,7 +581,7 @@ namespace OccUtil
 						else
 						{
 							double bmag;
-							if (!double.TryParse(s[9], out bmag))
+							if (!double.TryParse(s[9], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out bmag))
 							{
 								throw new Exception("error decoding RA <" + s[1] + ">");
 							}
@@ -589,7 +589,7 @@ namespace OccUtil
 							// apparent DE is converted from degrees.
 							r1.dblApparentRA = bmag * 15.0;
 							r1.dblApparentRA = r1.dblApparentRA * Math.PI / 180.0;
-							if (!double.TryParse(s[10], out bmag))
+							if (!double.TryParse(s[10], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out bmag))
 							{
 								throw new Exception("error decoding DE <" + s[2] + ">");
 							}
@@ -622,7 +622,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblAsteroidMag))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblAsteroidMag))
 							{
 								throw new Exception("error decoding asteroid mag <" + strTemp + ">");
 							}
@@ -636,7 +636,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblAsteroidDiamKM))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblAsteroidDiamKM))
 							{
 								throw new Exception("error decoding asteroid diameter <" + strTemp + ">");
 							}
@@ -648,7 +648,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblDelta))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblDelta))
 							{
 								throw new Exception("error decoding asteroid distance <" + strTemp + ">");
 							}
@@ -679,11 +679,11 @@ namespace OccUtil
 								throw new Exception("error decoding # moons <" + strTemp + ">");
 							}
 						}
-						if (!double.TryParse(s[7], out r1.dbldRA))
+						if (!double.TryParse(s[7], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbldRA))
 						{
 							throw new Exception("error decoding dRA <" + s[7] + ">");
 						}
-						if (!double.TryParse(s[8], out r1.dbldDE))
+						if (!double.TryParse(s[8], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dbldDE))
 						{
 							throw new Exception("error decoding dDE <" + s[8] + ">");
 						}
@@ -734,7 +734,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblErrorPW))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblErrorPW))
 							{
 								throw new Exception("error decoding pw error <" + strTemp + ">");
 							}
@@ -746,7 +746,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblErrorMajor))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblErrorMajor))
 							{
 								throw new Exception("error decoding error Major <" + strTemp + ">");
 							}
@@ -758,7 +758,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblErrorMinor))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblErrorMinor))
 							{
 								throw new Exception("error decoding error Minor <" + strTemp + ">");
 							}
@@ -770,7 +770,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblErrorPA))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblErrorPA))
 							{
 								throw new Exception("error decoding error PA <" + strTemp + ">");
 							}
@@ -782,7 +782,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblErrorSigma))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblErrorSigma))
 							{
 								throw new Exception("error decoding error Sigma <" + strTemp + ">");
 							}
@@ -807,7 +807,7 @@ namespace OccUtil
 						}
 						else
 						{
-							if (!double.TryParse(strTemp, out r1.dblCreationMJD))
+							if (!double.TryParse(strTemp, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out r1.dblCreationMJD))
 							{
 								throw new Exception("error decoding creation MJD <" + strTemp + ">");
 							}
@@ -867,8 +867,8 @@ namespace OccUtil
 
 			e2.tag = "Elements";		// build elements sub tag
 			// The event date is split into three fields (yyyy, MM, dd). The doubles use default
-			// formatting under the current culture.
-			e2.content = String.Format("{0},{1},{2:yyyy},{2:MM},{2:dd},{3},{4},{5},{6},{7},{8},{9},{10},{11}", oRecord.strSource
+			// formatting under the invariant culture.
+			e2.content = String.Format(CultureInfo.InvariantCulture, "{0},{1},{2:yyyy},{2:MM},{2:dd},{3},{4},{5},{6},{7},{8},{9},{10},{11}", oRecord.strSource
 				, oRecord.dblDuration
 				, oRecord.dteEventDay
 				, oRecord.dblMidTime
@@ -884,7 +884,7 @@ namespace OccUtil
 
 			e2 = new xElement();
 			e2.tag = "Earth";			// build earth sub tag
-			e2.content = String.Format("{0},{1},{2},{3}", oRecord.dblSubstellarLong
+			e2.content = String.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", oRecord.dblSubstellarLong
 				, oRecord.dblSubstellarLat
 				, oRecord.dblSubsolarLong
 				, oRecord.dblSubsolarLat);
@@ -898,7 +898,7 @@ namespace OccUtil
 			// 97.5° → 6.5 h.
 			dbl = oRecord.dblRA * 180.0 / Math.PI;
 			dbl = dbl / 15.0;
-			sb.Append(String.Format("{0},{1},", dbl, (oRecord.dblDE * 180.0 / Math.PI)));
+			sb.Append(String.Format(CultureInfo.InvariantCulture, "{0},{1},", dbl, (oRecord.dblDE * 180.0 / Math.PI)));
 			// A null magnitude becomes an empty field; any other value is written with two
 			// decimals, so 11.237 becomes "11.24".
 			if (!oRecord.dblStarMagB.HasValue)
@@ -907,7 +907,7 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblStarMagB.Value.ToString("0.00") + ",");
+				sb.Append(oRecord.dblStarMagB.Value.ToString("0.00", CultureInfo.InvariantCulture) + ",");
 			}
 			if (!oRecord.dblStarMagV.HasValue)
 			{
@@ -915,7 +915,7 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblStarMagV.Value.ToString("0.00") + ",");
+				sb.Append(oRecord.dblStarMagV.Value.ToString("0.00", CultureInfo.InvariantCulture) + ",");
 			}
 			if (!oRecord.dblStarMagR.HasValue)
 			{
@@ -923,16 +923,16 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblStarMagR.Value.ToString("0.00") + ",");
+				sb.Append(oRecord.dblStarMagR.Value.ToString("0.00", CultureInfo.InvariantCulture) + ",");
 			}
-			sb.Append(String.Format("{0},{1},{2}", oRecord.dblStarDiam, oRecord.strDoubleCode, oRecord.strK2));
+			sb.Append(String.Format(CultureInfo.InvariantCulture, "{0},{1},{2}", oRecord.dblStarDiam, oRecord.strDoubleCode, oRecord.strK2));
 			// The apparent pair is written only when both values are set, producing the 11-field
 			// form that DecodeXML looks for.
 			if (oRecord.dblApparentRA.HasValue && oRecord.dblApparentDE.HasValue)
 			{
 				dbl = oRecord.dblApparentRA.Value * 180.0 / Math.PI;
 				dbl = dbl / 15.0;
-				sb.Append(String.Format(",{0},{1}", dbl, (oRecord.dblApparentDE.Value * 180.0 / Math.PI)));
+				sb.Append(String.Format(CultureInfo.InvariantCulture, ",{0},{1}", dbl, (oRecord.dblApparentDE.Value * 180.0 / Math.PI)));
 			}
 			e2.content = sb.ToString();
 			e1.child.Add(e2);
@@ -947,7 +947,7 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblAsteroidMag.ToString("0.00") + ",");
+				sb.Append(oRecord.dblAsteroidMag.ToString("0.00", CultureInfo.InvariantCulture) + ",");
 			}
 			if (oRecord.dblAsteroidDiamKM == 0)
 			{
@@ -955,7 +955,7 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblAsteroidDiamKM.ToString() + ",");
+				sb.Append(oRecord.dblAsteroidDiamKM.ToString(CultureInfo.InvariantCulture) + ",");
 			}
 			if (oRecord.dblDelta == 0)
 			{
@@ -963,7 +963,7 @@ namespace OccUtil
 			}
 			else
 			{
-				sb.Append(oRecord.dblDelta.ToString() + ",");
+				sb.Append(oRecord.dblDelta.ToString(CultureInfo.InvariantCulture) + ",");
 			}
 			sb.Append(oRecord.NumRings.ToString("0") + ",");
 			sb.Append(oRecord.NumMoons.ToString("0") + ",");
@@ -971,7 +971,7 @@ namespace OccUtil
 			// 0.15 → 0.01.
 			dbl = oRecord.dbldRA / Math.Cos(oRecord.dblDE);
 			dbl = dbl / 15.0;
-			sb.Append(String.Format("{0},{1}", dbl, oRecord.dbldDE));
+			sb.Append(String.Format(CultureInfo.InvariantCulture, "{0},{1}", dbl, oRecord.dbldDE));
 			// An empty class string omits the tenth field, leaving the 9 fields DecodeXML
 			// requires.
 			if (oRecord.strClasses != string.Empty)
@@ -1014,7 +1014,7 @@ namespace OccUtil
 			e2.tag = "Errors";			// build errors tag
 			// Zero error values are written as "0" rather than as empty fields; DecodeXML reads
 			// both forms as 0.
-			e2.content = String.Format("{0},{1},{2},{3},{4},{5}", oRecord.dblErrorPW
+			e2.content = String.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", oRecord.dblErrorPW
 				, oRecord.dblErrorMajor
 				, oRecord.dblErrorMinor
 				, oRecord.dblErrorPA
@@ -1026,7 +1026,7 @@ namespace OccUtil
 			e2.tag = "ID";				// build ID tag
 			// Writes the stored creation MJD. For records read from a fixed file, this is the
 			// value Read set from the file's creation time.
-			e2.content = String.Format("{0},{1}", oRecord.strFilePrefix, oRecord.dblCreationMJD);
+			e2.content = String.Format(CultureInfo.InvariantCulture, "{0},{1}", oRecord.strFilePrefix, oRecord.dblCreationMJD);
 			e1.child.Add(e2);
 
 			return e1;					// return completed XML event

@@ -446,8 +446,8 @@ namespace OccUtil
         da = int.Parse(EventLines[0].Substring(27, 2));
         dteEvent = new DateTime(yr, mo, da);
         strStarName = EventLines[0].Substring(30, 13);
-        // H doubles as a failure flag. Any part that fails to parse sets it to -1, and the
-        // coordinate is then stored as null.
+        // H doubles as a failure flag, reset for each coordinate. Any part that fails to parse
+        // sets it to -1, and that coordinate is then stored as null.
         H = 0; M = 0; S = 0;
         // RA occupies columns 43-53 as HHMMSS.ssss with no separators, and column 137 supplies one
         // further digit of seconds at 1e-5 s.
@@ -489,7 +489,7 @@ namespace OccUtil
             dblStarRA = (H + M / 60 + S / 3600) * 15;
           }
         }
-        D = 0;
+        H = 0; D = 0;
         // Dec occupies columns 54-64: a sign character, then DD, MM and SS.sss. Column 138
         // supplies a further digit at 1e-4 s, and the sign is applied after summing, so -12 30 00
         // gives -12.5.
@@ -665,7 +665,7 @@ namespace OccUtil
             strTemp = EventLines[i].Substring(47, 5).Trim();
             if (strTemp.Length == 0 || strTemp == ".") S = 0; else
             {
-              if (strTemp[0] == '.') S = double.Parse(strTemp.Substring(1));
+              if (strTemp[0] == '.') S = double.Parse("0" + strTemp);
               else S = double.Parse(strTemp);
             }
             if (EventLines[i].Substring(41, 1) == "-")
@@ -686,7 +686,7 @@ namespace OccUtil
             if (strTemp.Length == 0 || strTemp == ".") S = 0; 
             else
             {
-              if (strTemp[0] == '.') S = double.Parse(strTemp.Substring(1));
+              if (strTemp[0] == '.') S = double.Parse("0" + strTemp);
               else S = double.Parse(strTemp);
             }
             if (EventLines[i].Substring(52, 1) == "-")
@@ -861,7 +861,7 @@ namespace OccUtil
       sbTmp.Append(strFitQuality + ", ");
       if (strFitQuality == "0")
       {
-        sbTmp.Append(" , , , , , , , , , ");
+        sbTmp.Append(" , , , , , , , , , , ");
       }
       else
       {

@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -125,7 +126,7 @@ public void FromXMLe(xElement xmlObs) {
             dblSec = 0.0;
           } else {
             if(strFld[0] == '.') {
-              dblSec = Double.Parse(strFld.Substring(1));
+              dblSec = Double.Parse("0" + strFld);
             } else {
               dblSec = Double.Parse(strFld);
             }
@@ -166,7 +167,7 @@ public void FromXMLe(xElement xmlObs) {
             dblSec = 0.0;
           } else {
             if(strFld[0] == '.') {
-              dblSec = Double.Parse(strFld.Substring(1));
+              dblSec = Double.Parse("0" + strFld);
             } else {
               dblSec = Double.Parse(strFld);
             }
@@ -377,7 +378,7 @@ public string ToKML(string strOffset) {
       strKML.Append(strOffset + "    <coordinates> ");
       // KML expects longitude before latitude, and altitude is written as 0 rather than
       // dblAltMeters.
-      strKML.Append(dblLongDeg.ToString() + ", " + dblLatDeg.ToString() + ",0");
+      strKML.Append(dblLongDeg.ToString(CultureInfo.InvariantCulture) + ", " + dblLatDeg.ToString(CultureInfo.InvariantCulture) + ",0");
       strKML.Append(strOffset + "    </coordinates>\r\n");
     strKML.Append(strOffset + "  </Point>\r\n");
   strKML.Append(strOffset + "</Placemark>\r\n");

@@ -3,10 +3,11 @@
  * fixed sequence of child elements under a Position element. It always writes the identifiers,
  * text fields and date stamps, and writes nullable numbers only when they hold a value. FromXMLe
  * first calls Init, then fills fields by matching child tags, so an absent child leaves that field
- * at Init's value. CompareTo lets records be ordered by observation time. Numbers and dates are
- * formatted and parsed with the current culture in both directions.
+ * at Init's value. CompareTo lets records be ordered by observation time. Numbers are formatted
+ * and parsed with the current culture in both directions, dates with the invariant culture.
  */
 using System;
+using System.Globalization;
 
 namespace OccUtil
 {
@@ -154,8 +155,10 @@ namespace OccUtil
         {
             EventID = -1;
             AstNum = -1;
+            AstName = string.Empty;
             AstPlx = null;
             dAstPlx = null;
+            AstDiamKM = null;
             AstMv = null;
             AstOrbit = null;
             Ast_RA = null;
@@ -253,7 +256,7 @@ namespace OccUtil
             xmlItem.tag = "dteChanged";
             // MM/dd/yyyy HH:mm:ss keeps whole seconds only; the same pattern is used for
             // dtePosUpdated, dteStarUpdated and dteOffsetUpdated.
-            xmlItem.content = dteChanged.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlItem.content = dteChanged.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xmlPos.child.Add(xmlItem);
 
             xmlItem = new xElement();
@@ -310,7 +313,7 @@ namespace OccUtil
             xmlItem.tag = "dteObs";
             // The ffff specifier truncates rather than rounds, so 12:00:00.12345 is written as
             // 12:00:00.1234.
-            xmlItem.content = dteObs.ToString("MM/dd/yyyy HH:mm:ss.ffff");
+            xmlItem.content = dteObs.ToString("MM/dd/yyyy HH:mm:ss.ffff", CultureInfo.InvariantCulture);
             xmlPos.child.Add(xmlItem);
 
 
@@ -444,7 +447,7 @@ namespace OccUtil
 
             xmlItem = new xElement();
             xmlItem.tag = "dtePosUpdated";
-            xmlItem.content = dtePosUpdated.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlItem.content = dtePosUpdated.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xmlPos.child.Add(xmlItem);
 
             // The three star identity strings are trimmed on write and again on read, so leading
@@ -585,7 +588,7 @@ namespace OccUtil
 
             xmlItem = new xElement();
             xmlItem.tag = "dteStarUpdated";
-            xmlItem.content = dteStarUpdated.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlItem.content = dteStarUpdated.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xmlPos.child.Add(xmlItem);
 
             // OffsetSource is written before the optional offset values, and OffsetComments and
@@ -654,7 +657,7 @@ namespace OccUtil
 
             xmlItem = new xElement();
             xmlItem.tag = "dteOffsetUpdated";
-            xmlItem.content = dteOffsetUpdated.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlItem.content = dteOffsetUpdated.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xmlPos.child.Add(xmlItem);
 
             // The caller owns the returned tree; nothing in this object keeps a reference to it.
@@ -696,9 +699,8 @@ namespace OccUtil
                         { throw new ArgumentException("Invalid value for EventID xml content."); }
                         this.EventID = longContent;
                         break;
-                    // DateTime.TryParse applies the current culture's date rules to the stored
-                    // text.
-                    case ("dteChanged"): if (!DateTime.TryParse(xmlItem.content, out dtContent))
+                    // Dates are read with the invariant culture, month first, as ToXMLe writes them.
+                    case ("dteChanged"): if (!DateTime.TryParse(xmlItem.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtContent))
                         { throw new ArgumentException("Invalid value for dteChanged xml content."); }
                         this.dteChanged = dtContent;
                         break;
@@ -752,7 +754,7 @@ namespace OccUtil
                         break;
                     // Parsing keeps the fractional seconds written by the ffff pattern, so
                     // CompareTo sees the same second after a round trip.
-                    case ("dteObs"): if (!DateTime.TryParse(xmlItem.content, out dtContent))
+                    case ("dteObs"): if (!DateTime.TryParse(xmlItem.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtContent))
                         { throw new ArgumentException("Invalid value for dteObs xml content."); }
                         this.dteObs = dtContent;
                         break;
@@ -834,7 +836,7 @@ namespace OccUtil
                     case ("Comments"):
                         this.Comments = xmlItem.content.Trim();
                         break;
-                    case ("dtePosUpdated"): if (!DateTime.TryParse(xmlItem.content, out dtContent))
+                    case ("dtePosUpdated"): if (!DateTime.TryParse(xmlItem.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtContent))
                         { throw new ArgumentException("Invalid value for dtePosUpdated xml content."); }
                         this.dtePosUpdated = dtContent;
                         break;
@@ -914,7 +916,7 @@ namespace OccUtil
                     case ("StarComments"):
                         this.StarComments = xmlItem.content.Trim();
                         break;
-                    case ("dteStarUpdated"): if (!DateTime.TryParse(xmlItem.content, out dtContent))
+                    case ("dteStarUpdated"): if (!DateTime.TryParse(xmlItem.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtContent))
                         { throw new ArgumentException("Invalid value for dteStarUpdated xml content."); }
                         this.dteStarUpdated = dtContent;
                         break;
@@ -955,7 +957,7 @@ namespace OccUtil
                         this.OffsetComments = xmlItem.content.Trim();
                         break;
                     // The last tag ToXMLe writes; it is handled like the other update stamps.
-                    case ("dteOffsetUpdated"): if (!DateTime.TryParse(xmlItem.content, out dtContent))
+                    case ("dteOffsetUpdated"): if (!DateTime.TryParse(xmlItem.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dtContent))
                         { throw new ArgumentException("Invalid value for dteOffsetUpdated xml content."); }
                         this.dteOffsetUpdated = dtContent;
                         break;

@@ -7,6 +7,7 @@
  * values that differ from the current ones mark the object modified.
  */
 using System;
+using System.Globalization;
 
 namespace OccUtil
 {
@@ -719,9 +720,9 @@ namespace OccUtil
 
             xmlk = new xElement();
             xmlk.tag = "FitDate";
-            // A fixed month-first pattern; FromXMLe parses it back with DateTime.TryParse, which
-            // follows the current culture.
-            xmlk.content = FitDate.ToString("MM/dd/yyyy HH:mm:ss");
+            // A fixed month-first pattern in the invariant culture; FromXMLe parses it back with
+            // DateTime.TryParse in the same culture.
+            xmlk.content = FitDate.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xml.child.Add(xmlk);
 
             xmlk = new xElement();
@@ -736,12 +737,12 @@ namespace OccUtil
 
             xmlk = new xElement();
             xmlk.tag = "ObsFirst";
-            xmlk.content = ObsFirst.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlk.content = ObsFirst.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xml.child.Add(xmlk);
 
             xmlk = new xElement();
             xmlk.tag = "ObsLast";
-            xmlk.content = ObsLast.ToString("MM/dd/yyyy HH:mm:ss");
+            xmlk.content = ObsLast.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
             xml.child.Add(xmlk);
 
             // FitSource and ObsSource are always written, even when empty.
@@ -757,7 +758,7 @@ namespace OccUtil
 
             // FitDir must begin with strBaseDir, compared case-insensitively. The base and the one
             // character after it, taken as the separator, are removed, so a base of /ev and a
-            // FitDir of /ev/fit give fit.
+            // FitDir of /ev/fit give fit; with an empty base the whole path is kept.
             if (FitDir.Trim() != string.Empty)
             {
                 xmlk = new xElement();
@@ -776,10 +777,10 @@ namespace OccUtil
                 {
                     throw new ArgumentException("FitDir is not under BaseDirectory for Events <" + strBaseDir + ">.");
                 }
-                // A FitDir exactly equal to the base is written as the full base text.
-                if (xmlk.content.Length > strBaseDir.Length)
+                // A FitDir exactly equal to the base is written as an empty text.
+                if (strBaseDir.Length > 0)
                 {
-                    xmlk.content = xmlk.content.Substring(strBaseDir.Length + 1);
+                    xmlk.content = xmlk.content.Substring(Math.Min(xmlk.content.Length, strBaseDir.Length + 1));
                 }
                 xml.child.Add(xmlk);
             }
@@ -975,8 +976,8 @@ namespace OccUtil
                         break;
 
                     case "FitDate":
-                        // Date text is parsed by the current culture's rules.
-                        if (!DateTime.TryParse(xmlk.content, out dte))
+                        // Date text is parsed by the invariant culture's rules, as ToXMLe writes it.
+                        if (!DateTime.TryParse(xmlk.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dte))
                         {
                             ArgumentException nfe =
                                 new ArgumentException("Invalid value for FitDate xml content.");
@@ -986,9 +987,9 @@ namespace OccUtil
                         break;
 
                     case "FitDir":
-                        // Rebuilds the full path by joining strBaseDir and the stored text exactly
-                        // as they are.
-                        FitDir = strBaseDir + xmlk.content;
+                        // Rebuilds the full path by joining strBaseDir and the stored text with the
+                        // separator that ToXMLe removed.
+                        FitDir = strBaseDir + (strBaseDir.Length > 0 && xmlk.content.Length > 0 ? "\\" : "") + xmlk.content;
                         break;
 
                     case "ObsUsed":
@@ -1012,7 +1013,7 @@ namespace OccUtil
                         break;
 
                     case "ObsFirst":
-                        if (!DateTime.TryParse(xmlk.content, out dte))
+                        if (!DateTime.TryParse(xmlk.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dte))
                         {
                             ArgumentException nfe =
                                 new ArgumentException("Invalid value for ObsFirst xml content.");
@@ -1022,7 +1023,7 @@ namespace OccUtil
                         break;
 
                     case "ObsLast":
-                        if (!DateTime.TryParse(xmlk.content, out dte))
+                        if (!DateTime.TryParse(xmlk.content, CultureInfo.InvariantCulture, DateTimeStyles.None, out dte))
                         {
                             ArgumentException nfe =
                                 new ArgumentException("Invalid value for ObsLast xml content.");

@@ -350,10 +350,10 @@ namespace OccUtil
             if (dx3 != null) { xel = new xElement(); xel.tag = "dx3"; xel.content = ((double)dx3).ToString("0.000"); xmlOccEvent.child.Add(xel); }
             if (dy3 != null) { xel = new xElement(); xel.tag = "dy3"; xel.content = ((double)dy3).ToString("0.000"); xmlOccEvent.child.Add(xel); }
             
-            // Path data are added as the last child only when the satellite event reports them. A
-            // failure in PathToXML is rethrown with its message wrapped, and the original
-            // exception type is lost.
-            if (EventSat.blnPath) {
+            // Path data are added as the last child only when there is a satellite event and it
+            // reports them. A failure in PathToXML is rethrown with its message wrapped, and the
+            // original exception type is lost.
+            if (EventSat != null && EventSat.blnPath) {
                 try
                 {
                     xel = EventSat.PathToXML(strBaseDir);

@@ -384,7 +384,7 @@ namespace OccUtil
             this._mDE = null;
             this._e_mDE = null;
             this._mEpoch = null;
-            this.epoch_mDE = null;
+            this._epoch_mDE = null;
 
             this._pmRA = null;
             this._e_pmRA = null;

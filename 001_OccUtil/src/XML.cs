@@ -265,8 +265,10 @@ namespace OccUtil
                 sOut = new StringBuilder(strPrefix + "<" + tag + ">\r\n");
 
                 // Content of an element with children is written once, on its own line before all
-                // children, whatever its original place among them.
-                if ((content != "") && (content != null))
+                // children, whatever its original place among them. Content that is only the line
+                // breaks and indents FromString gathered between children is not written, so
+                // re-writing a parsed tree does not pile up blank lines.
+                if ((content != null) && (content.Trim() != ""))
                 {
                     sOut.Append(strPrefix + content + "\r\n");
                 }

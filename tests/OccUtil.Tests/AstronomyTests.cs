@@ -88,6 +88,9 @@ namespace OccUtil.Tests
             Assert.Equal(new double[] { 0, -1 }, new[] { rise, set });
             Astronomy.RiseSet(J2000, 0, 1, -50 * Deg, 60 * Deg, 0, out rise, out set, out transit);
             Assert.Equal(new double[] { -1, 0 }, new[] { rise, set });
+            // at latitude 30 an object at declination 10 climbs to 70 degrees, short of an 80 degree horizon
+            Astronomy.RiseSet(J2000, 80 * Deg, 1, 10 * Deg, 30 * Deg, 0, out rise, out set, out transit);
+            Assert.Equal(new double[] { -1, 0 }, new[] { rise, set });
         }
 
         [Fact]

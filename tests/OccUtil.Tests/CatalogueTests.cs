@@ -26,30 +26,43 @@ namespace OccUtil.Tests
         [Fact]
         public void CsvElementsFindAndWriteBack()
         {
-            string fp = Files.Write(Files.TempDir(), "ast.csv", Header + "\n" +
-                "1,Ceres,2024,3,14.5,10.5,20,30,5,0.1,2.5,3.5,0.12,900,A,0.01,0,0,JPL,2024-01-01\n" +
-                "2,Pallas,2024,3,14.5,11.5,21,31,6,0.2,2.7,4.1,0.15,500,B,0.02,0,1,JPL,2024-01-01,C\n" +
-                "1234,Xyz,2024,3,14.5,12.5,22,32,7,0.3,2.9,12.1,0.15,25,C,,1,0,MPC,2024-01-02\n" +
-                "0,2001 AB,2024,3,14.5,13.5,23,33,8,0.4,3.1,15,0.15,,,,0,0,MPC,2024-01-02\n");
-            var f = new OccAstFile();
-            f.Open(fp);
-            Assert.Equal(OccAstFile.FileTypes.CSV, f.FileType);
-            Assert.Equal(4, f.Count);
-            var r = f.Find(1234, "");
-            Assert.Equal("Xyz", r.Name);
-            Assert.Equal(Time.CalToMJD(new DateTime(2024, 3, 14, 12, 0, 0)), r.EpochMJD, 9);
-            Assert.Equal(12.5, r.MA);
-            Assert.Null(r.PEU);
-            Assert.Equal("C", f.Find(2, "").Taxonomy);
-            Assert.Equal(0, f.Find(0, "2001 AB").Num);
-            Assert.Null(f.Find(999, ""));
-            r.MagH = 11.9;
-            f.WriteAll();
-            f.Close();
-            f.Open(fp);
-            Assert.Equal(11.9, f.Find(1234, "").MagH);
-            Assert.Equal(0.12, f.Find(1, "Ceres").MagG);
-            Assert.StartsWith(Header + Environment.NewLine, File.ReadAllText(fp));
+            // the file keeps decimal points and field commas under a comma-decimal culture
+            Files.InCulture("de-DE", () => {
+                string fp = Files.Write(Files.TempDir(), "ast.csv", Header + "\n" +
+                    "1,Ceres,2024,3,14.5,10.5,20,30,5,0.1,2.5,3.5,0.12,900,A,0.01,0,0,JPL,2024-01-01\n" +
+                    "2,Pallas,2024,3,14.5,11.5,21,31,6,0.2,2.7,4.1,0.15,500,B,0.02,0,1,JPL,2024-01-01,C\n" +
+                    "1234,Xyz,2024,3,14.5,12.5,22,32,7,0.3,2.9,12.1,0.15,25,C,,1,0,MPC,2024-01-02\n" +
+                    "0,2001 AB,2024,3,14.5,0,23,33,8,0.4,3.1,15,0.15,,,,0,0,MPC,2024-01-02\n");
+                var f = new OccAstFile();
+                f.Open(fp);
+                Assert.Equal(OccAstFile.FileTypes.CSV, f.FileType);
+                Assert.Equal(4, f.Count);
+                var r = f.Find(1234, "");
+                Assert.Equal("Xyz", r.Name);
+                Assert.Equal(Time.CalToMJD(new DateTime(2024, 3, 14, 12, 0, 0)), r.EpochMJD, 9);
+                Assert.Equal(12.5, r.MA);
+                Assert.Null(r.PEU);
+                Assert.Equal("C", f.Find(2, "").Taxonomy);
+                Assert.Equal(0, f.Find(0, "2001 AB").Num);
+                Assert.Null(f.Find(999, ""));
+                r.MagH = 11.9;
+                f.WriteAll();
+                f.Close();
+                f.Open(fp);
+                Assert.Equal(11.9, f.Find(1234, "").MagH);
+                Assert.Equal(0.12, f.Find(1, "Ceres").MagG);
+                // "0" marks a missing mean anomaly, and is written back so
+                Assert.Null(f.Find(0, "2001 AB").MA);
+                Assert.StartsWith(Header + Environment.NewLine, File.ReadAllText(fp));
+                // a record that cannot be encoded stops the write, and the file is closed
+                f.Find(2, "").DiamSrc = "ABC";
+                Assert.ThrowsAny<Exception>(() => f.WriteAll());
+                Assert.StartsWith(Header + Environment.NewLine, File.ReadAllText(fp));
+                // a catalogue opened after another one is searched by its own numbers only
+                f.Close();
+                f.Open(Files.Write(Files.TempDir(), "ast.csv", Header + "\n0,2001 AB,2024,3,14.5,0,23,33,8,0.4,3.1,15,0.15,,,,0,0,MPC,2024-01-02\n"));
+                Assert.Null(f.Find(1234, ""));
+            });
         }
 
         [Fact]
@@ -71,6 +84,10 @@ namespace OccUtil.Tests
             f.Open(fp);
             Assert.Equal(13.25, f.Find(1234, "").MA);
             Assert.Equal(10.5, f.Find(1, "").MA);
+            // a shorter list leaves no old record behind
+            f.lstElements.RemoveAt(0);
+            f.WriteAll();
+            Assert.Equal(145, new FileInfo(fp).Length);
         }
 
         [Fact]
@@ -97,6 +114,11 @@ namespace OccUtil.Tests
             Assert.Null(f.Find(5000).DiamMin);
             Assert.Null(f.Find(999));
             Assert.Throws<ArgumentException>(() => f.Find(0));
+            // a record is written in the columns it is read from
+            var back = new OccAstDiam();
+            back.Decode(new OccAstDiam { Num = 7, DiamMax = 12345.6, Source = "AB" }.Encode());
+            Assert.Equal(12345.6, back.DiamMax);
+            Assert.Equal("AB", back.Source);
         }
 
         [Fact]

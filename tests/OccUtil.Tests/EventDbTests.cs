@@ -8,7 +8,7 @@ namespace OccUtil.Tests
 {
     public class EventDbTests
     {
-        /// <summary>An index for 2020 with LastID 5, its set, and event 3 on 2020-03-15.</summary>
+        /// <summary>An index for 2020 with LastID 3, its set, and event 3 on 2020-03-15.</summary>
         static string Database(out string dir, string eventFile = null)
         {
             dir = Files.TempDir();
@@ -18,41 +18,45 @@ namespace OccUtil.Tests
             string set = Files.Write(dir, "set2020.xml", "<EventSet><Name>2020</Name><BaseDir>" + Path.Combine(dir, "base") +
                 "</BaseDir><DataDir>" + data + "</DataDir><Count>1</Count><EventLink><EventID>3</EventID>" +
                 "<DateCal>03/15/2020 04:30:00</DateCal><fpXML>3.xml</fpXML></EventLink></EventSet>");
-            return Files.Write(dir, "events.xml", "<EventDB><LastID>5</LastID><EventYear><Year>2020</Year><fpEventSet>" + set +
+            return Files.Write(dir, "events.xml", "<EventDB><LastID>3</LastID><EventYear><Year>2020</Year><fpEventSet>" + set +
                 "</fpEventSet></EventYear></EventDB>");
         }
 
         [Fact]
         public void OpensListsAddsDeletesAndCloses()
         {
-            string dir;
-            string index = Database(out dir);
-            var db = new OccEventDB();
-            db.Open(index);
-            var march = db.GetEvents(new DateTime(2020, 3, 1), new DateTime(2020, 3, 31)).oEvents;
-            Assert.Equal(3, Assert.Single(march).EventID);
-            Assert.Equal("Xyz", march[0].AstName);
+            // dates are written and read month first whatever the culture
+            Files.InCulture("de-DE", () => {
+                string dir;
+                string index = Database(out dir);
+                var db = new OccEventDB();
+                db.Open(index);
+                var march = db.GetEvents(new DateTime(2020, 3, 1), new DateTime(2020, 3, 31)).oEvents;
+                Assert.Equal(3, Assert.Single(march).EventID);
+                Assert.Equal("Xyz", march[0].AstName);
 
-            var added = Files.NewEvent(new DateTime(2020, 6, 10, 22, 0, 0));
-            Assert.True(db.AddEvent(added));
-            Assert.Equal(5, added.EventID);
-            Assert.True(File.Exists(Path.Combine(dir, "data", "5.xml")));
-            // an event added outside the loaded date range is listed at once
-            Assert.Single(db.GetEvents(new DateTime(2020, 6, 1), new DateTime(2020, 6, 30)).oEvents);
+                var added = Files.NewEvent(new DateTime(2020, 6, 10, 22, 0, 0));
+                Assert.True(db.AddEvent(added));
+                Assert.Equal(4, added.EventID);
+                Assert.True(File.Exists(Path.Combine(dir, "data", "4.xml")));
+                // an event added outside the loaded date range is listed at once
+                Assert.Single(db.GetEvents(new DateTime(2020, 6, 1), new DateTime(2020, 6, 30)).oEvents);
 
-            db.DeleteEvent(march[0]);
-            Assert.Empty(db.GetEvents(new DateTime(2020, 3, 1), new DateTime(2020, 3, 31)).oEvents);
-            db.Close();
-            Assert.False(db.blnValid);
-            Assert.True(File.Exists(index + ".bak"));
+                db.DeleteEvent(march[0]);
+                Assert.Empty(db.GetEvents(new DateTime(2020, 3, 1), new DateTime(2020, 3, 31)).oEvents);
+                db.Close();
+                Assert.False(db.blnValid);
+                Assert.True(File.Exists(index + ".bak"));
 
-            db.Open(index);
-            Assert.Equal(7, db.LastID);
-            var june = Assert.Single(db.GetEvents(new DateTime(2020, 1, 1), new DateTime(2020, 12, 31)).oEvents);
-            Assert.Equal(5, june.EventID);
-            // the event folder is saved relative to the base folder and found again
-            Assert.True(Directory.Exists(june.EventDir), june.EventDir);
-            Assert.EndsWith("06_10 1234 Xyz 5\\", june.EventDir);
+                db.Open(index);
+                Assert.Equal(4, db.LastID);
+                var june = Assert.Single(db.GetEvents(new DateTime(2020, 1, 1), new DateTime(2020, 12, 31)).oEvents);
+                Assert.Equal(4, june.EventID);
+                Assert.Equal(new DateTime(2020, 6, 10, 22, 0, 0), june.DateCal);
+                // the event folder is saved relative to the base folder and found again
+                Assert.True(Directory.Exists(june.EventDir), june.EventDir);
+                Assert.EndsWith("06_10 1234 Xyz 4\\", june.EventDir);
+            });
         }
 
         [Fact]
@@ -79,11 +83,14 @@ namespace OccUtil.Tests
             db.Open(index);
             db.CreateYear(2021, Path.Combine(dir, "set2021.xml"), Path.Combine(dir, "base"), Path.Combine(dir, "data21"));
             Assert.True(db.AddEvent(Files.NewEvent(new DateTime(2021, 1, 2))));
+            // a second event at the same time is kept beside the first
+            Assert.True(db.AddEvent(Files.NewEvent(new DateTime(2021, 1, 2))));
             Assert.False(db.AddEvent(Files.NewEvent(new DateTime(2022, 1, 2))));
             db.Close();
             db.Open(index);
-            var ev = Assert.Single(db.GetEvents(new DateTime(2021, 1, 1), new DateTime(2021, 12, 31)).oEvents);
-            Assert.True(File.Exists(Path.Combine(dir, "data21", ev.EventID + ".xml")));
+            var evs = db.GetEvents(new DateTime(2021, 1, 1), new DateTime(2021, 12, 31)).oEvents;
+            Assert.Equal(2, evs.Count);
+            Assert.True(File.Exists(Path.Combine(dir, "data21", evs[1].EventID + ".xml")));
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Threading;
 
 namespace OccUtil.Tests
 {
@@ -29,6 +31,15 @@ namespace OccUtil.Tests
             return "<Event><EventID>" + id + "</EventID><DateCal>" + dateCal + "</DateCal><DateMJD>" + mjd + "</DateMJD>" +
                 "<Asteroid><AstNum>1234</AstNum><AstName>Xyz</AstName></Asteroid>" +
                 "<Star><StarName>TYC 1-2-3</StarName><StarVMag>11.5</StarVMag></Star>" + extra + "</Event>";
+        }
+
+        /// <summary>Runs a test body under another culture, such as day-first, comma-decimal de-DE.</summary>
+        public static void InCulture(string name, Action body)
+        {
+            var was = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo(name);
+            try { body(); }
+            finally { Thread.CurrentThread.CurrentCulture = was; }
         }
 
         /// <summary>A new event ready to be added to a database.</summary>

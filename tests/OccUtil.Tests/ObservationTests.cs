@@ -15,11 +15,11 @@ namespace OccUtil.Tests
 
         const string NewLayout =
             "<Event><Date>2021|03|14|1.75</Date><Details>" +
-            "<Star>UCAC4|123-456789|G|id|5.5|-23.25|1.1|1.2|0.5|0|5.51|-23.24|12.1|11.5|11.0|</Star>" +
+            "<Star>UCAC4|123-456789|G|id|5.5|-23.25|1.1|1.2|0.5|0|5.51|-23.24|12.1|11.5|11.0</Star>" +
             "<Asteroid>1234|Xyz|0.1|0.2|0.01|0.02|0|0|8.5|0.1|25.5|14.2</Asteroid>" +
             "<EventFits><EllipticFit>a|b|c|d|e|3|g</EllipticFit></EventFits>" +
-            "<Astrometry><ReferenceTime>2021|03|14|3.75</ReferenceTime><MainBody>1234|0.001|0.002|3.5|-4.5|1.5|2.5|1|4</MainBody></Astrometry>" +
-            "</Details><Observations><Prediction>7|+010 30 00|-45 15 00|01 45 00</Prediction>" + Observer + "</Observations></Event>";
+            "<Astrometry><ReferenceTime>2021|03|14|3.75</ReferenceTime><MainBody>1234|0.001|0.002|3.5|-4.5|1.5|2.5|False|4</MainBody></Astrometry>" +
+            "</Details><Observations><Prediction>7|10 30 00|-45 15 00|01 45 00</Prediction>" + Observer + "</Observations></Event>";
 
         static xElement Parse(string xml)
         {
@@ -45,9 +45,10 @@ namespace OccUtil.Tests
             Assert.Contains("<description>(+) D 01:45:10  R 01:45:12 <![CDATA[J: 2021 Mar 14 : (1234) Xyz / UCAC4123-456789]]></description>", kml);
             Assert.Contains("<color>ff0000ff</color>", kml);
             Assert.Contains("<coordinates> 10.5, 45.25,0", kml);
+            Files.InCulture("de-DE", () => Assert.Contains("<coordinates> 10.5, 45.25,0", ev.ToKML("")));
             Assert.Equal(19, OccAstObservation.strPositionHeader.Split(',').Length);
             Assert.Equal("2021 Mar 14, 1234, Xyz, UCAC4123-456789, G, 82.500000000, -23.250000000, 25.5, 3, 2021 Mar 14 03:45:00, 8.700, " +
-                "0.001, 0.002, 3.5, -4.5, 1.5, 2.5, 4, True, \r\n", ev.ToPosition());
+                "0.001, 0.002, 3.5, -4.5, 1.5, 2.5, 4, False, \r\n", ev.ToPosition());
         }
 
         [Fact]
@@ -99,17 +100,20 @@ namespace OccUtil.Tests
             ev.FromXMLe(Parse("<Event><Date>2021|03|14|1.75</Date><Details>" +
                 "<Star>TYC|1-2-3|G|5.5|-23.25|5.51|-23.24|||</Star><Asteroid>1234|Xyz|0.1|0.2|0.01|0.02|0|0|8.5|0.1|25.5|14.2</Asteroid>" +
                 "<EllipticFit>a|b|c|d|e|0|g</EllipticFit></Details><Observations><Observer>" +
-                "<ID>3|Jane Doe||0|Town|Region|- 10 30 00.0|+45 15 00.0|100| |20|3|a|a</ID><Conditions>1|1|5.0||clear</Conditions>" +
+                "<ID>3|Jane Doe||0|Town|Region|- 10 30 .5|+45 15 .5|100| |20|3|a|a</ID><Conditions>1|1|5.0||clear</Conditions>" +
                 "<D>01 45 10.12|D||||</D><R>01 45 12.48|R||||</R></Observer></Observations></Event>"));
             Assert.Equal("TYC 1-2-3", ev.strStarName);
             Assert.Equal(82.5, ev.dblStarRA);
             Assert.Equal(new DateTime(2021, 3, 14, 1, 45, 0), ev.dteEvent);
             var obs = Assert.Single(ev.Observers);
-            Assert.Equal(-10.5, obs.dblLongDeg, 9);
+            // seconds written from the decimal point on are fractions of a second
+            Assert.Equal(-(10.5 + 0.5 / 3600), obs.dblLongDeg, 9);
+            Assert.Equal(45.25 + 0.5 / 3600, obs.dblLatDeg, 9);
             Assert.Equal("2021 Mar 14 : (1234) Xyz / TYC 1-2-3", ev.ToID());
             Assert.Contains("<description>(+) D 01:45:10  R 01:45:12 <![CDATA[Jane Doe: ", ev.ToKML(""));
-            Assert.Contains("<coordinates> -10.5, 45.25,0", ev.ToKML(""));
-            Assert.Equal("2021 Mar 14, 1234, Xyz, TYC 1-2-3, 82.500000000, -23.250000000, 8.5, 25.5, 0,  , , , , , , , , , \r\n", ev.ToPosition());
+            Assert.Contains("<coordinates> -10.500138", ev.ToKML(""));
+            Files.InCulture("de-DE", () => Assert.Contains("<coordinates> -10.500138", ev.ToKML("")));
+            Assert.Equal("2021 Mar 14, 1234, Xyz, TYC 1-2-3, 82.500000000, -23.250000000, 8.5, 25.5, 0,  , , , , , , , , , , \r\n", ev.ToPosition());
         }
 
         static string Line(params object[] at)
@@ -131,7 +135,7 @@ namespace OccUtil.Tests
                     126, "G", 127, "2021  3 10", 137, raExtra + deExtra, 139, "2021  3 12"),
                 Line(13, " 25.5", 63, "0"),
                 "",
-                Line(0, "  1", 3, "Jane Doe", 41, "-0103000.00", 52, "+451500.0", 61, "  100", 66, " ",
+                Line(0, "  1", 3, "Jane Doe", 41, "-01030.5   ", 52, "+4515.5  ", 61, "  100", 66, " ",
                     74, "014510.12", 83, "D", 84, "0.05", 93, "014512.48", 102, "R", 112, "a")
             };
         }
@@ -148,7 +152,8 @@ namespace OccUtil.Tests
             Assert.Equal(-23.25, ev.dblStarDE.Value, 9);
             Assert.Equal(new DateTime(2021, 3, 10), ev.dteRecord);
             var obs = Assert.Single(ev.Observers);
-            Assert.Equal(-10.5, obs.dblLongDeg, 9);
+            Assert.Equal(-(10.5 + 0.5 / 3600), obs.dblLongDeg, 9);
+            Assert.Equal(45.25 + 0.5 / 3600, obs.dblLatDeg, 9);
             Assert.Equal(1.75 + 10.12 / 3600, obs.dblDisappearUT, 9);
             Assert.Equal("D", obs.strDEventCode);
             Assert.Null(obs.intWeightD);
@@ -173,8 +178,11 @@ namespace OccUtil.Tests
             var p = new OccPosition();
             p.EventID = 5; p.AstNum = 1234; p.AstName = "Xyz"; p.AstDiamKM = 25.5; p.Ast_RA = 82.123456789012;
             p.dteObs = new DateTime(2021, 3, 14, 1, 45, 10, 120); p.FitQuality = "3"; p.NumChords = 4; p.ShapeCentered = true;
+            p.AstOrbit = new OrbitKepler();
+            p.AstOrbit.FitDir = "C:\\fits\\a"; p.AstOrbit.FitDate = new DateTime(2021, 3, 14, 2, 3, 4);
             var back = new OccPosition();
-            back.FromXMLe(Parse(p.ToXMLe().ToString("")));
+            // dates are written and read month first whatever the culture
+            Files.InCulture("de-DE", () => back.FromXMLe(Parse(p.ToXMLe().ToString(""))));
             Assert.Equal(5, back.EventID);
             Assert.Equal("Xyz", back.AstName);
             Assert.Equal(25.5, back.AstDiamKM);
@@ -183,6 +191,16 @@ namespace OccUtil.Tests
             Assert.Equal(4, back.NumChords);
             Assert.Equal(true, back.ShapeCentered);
             Assert.Null(back.Ast_DE);
+            Assert.Equal("C:\\fits\\a", back.AstOrbit.FitDir);
+            Assert.Equal(p.AstOrbit.FitDate, back.AstOrbit.FitDate);
+            // a fit folder under a base folder is stored relative to it and found again
+            foreach (string dir in new[] { "C:\\ev\\fit", "C:\\ev" })
+            {
+                p.AstOrbit.FitDir = dir;
+                var orbit = new OrbitKepler();
+                orbit.FromXMLe(p.AstOrbit.ToXMLe("C:\\ev"), "C:\\ev");
+                Assert.Equal(dir, orbit.FitDir);
+            }
 
             var earlier = new OccPosition();
             earlier.dteObs = p.dteObs.AddMinutes(-1);
@@ -202,6 +220,8 @@ namespace OccUtil.Tests
             Assert.Equal(new[] { "b", "c" }, x.child.Select(c => c.tag));
             Assert.Equal("2", x.child[1].child[0].content);
             Assert.Equal("<a>\r\n    <b>1</b>\r\n    <c>\r\n        <d>2</d>\r\n    </c>\r\n</a>\r\n", x.ToString(""));
+            // a written tree reads back and writes the same, without blank lines between children
+            Assert.Equal(x.ToString(""), Parse(x.ToString("")).ToString(""));
             Assert.Throws<ArgumentException>(() => Parse("<a><b>1</c></a>"));
             Assert.Throws<ArgumentException>(() => Parse("<a><b>1</b>"));
         }

@@ -47,6 +47,7 @@ namespace OccUtil.Tests
             e.PathDir = bas + "\\2024\\ev\\path";
             e.fpOccFile = bas + "\\2024\\ev\\path\\occ.xml";
             e.StarPosDate = new DateTime(2031, 3, 4, 5, 6, 7);
+            e.Satellites = new System.Collections.Generic.List<Satellite> { new Satellite() };
             var x = e.ToXMLe(bas + "\\");
             Assert.Equal("2024\\ev", x.child.Find(c => c.tag == "EventDir").content);
 
@@ -58,7 +59,12 @@ namespace OccUtil.Tests
             Assert.Equal(e.StarPosDate, back.StarPosDate);
             Assert.Equal(12.1, back.AstOrbit.MagH);
             Assert.True(back.blnPath);
+            Assert.Single(back.Satellites);
             Assert.False(back.blnModified);
+            // with no base the paths are stored whole
+            var whole = new OccEvent();
+            whole.FromXMLe(e.ToXMLe(""), "");
+            Assert.Equal(e.EventDir, whole.EventDir);
         }
 
         [Fact]

@@ -54,17 +54,21 @@ namespace OccUtil.Tests
         [Fact]
         public void WritesXmlBackWithEmptyMagnitudesLeftEmpty()
         {
-            string fp = WriteTemp("<Occultations>" + EventXml + "</Occultations>");
-            var occ = new OccFile(fp);
-            Assert.Null(occ.lstEvents[0].dblStarMagR);
-            occ.lstEvents[0].strAsteroidName = "Abc";
-            occ.UpdateFile();
-            Assert.DoesNotContain("-100", File.ReadAllText(fp));
-            var back = new OccFile(fp).lstEvents[0];
-            Assert.Equal("Abc", back.strAsteroidName);
-            Assert.Null(back.dblStarMagR);
-            Assert.Equal(12.1, back.dblStarMagB);
-            Assert.Equal(0.01 * 15 * Math.Cos(back.dblDE), back.dbldRA, 12);
+            // decimal points and field commas are kept under a comma-decimal culture
+            Files.InCulture("de-DE", () => {
+                string fp = WriteTemp("<Occultations>" + EventXml + "</Occultations>");
+                var occ = new OccFile(fp);
+                Assert.Null(occ.lstEvents[0].dblStarMagR);
+                occ.lstEvents[0].strAsteroidName = "Abc";
+                occ.UpdateFile();
+                Assert.DoesNotContain("-100", File.ReadAllText(fp));
+                var back = new OccFile(fp).lstEvents[0];
+                Assert.Equal("Abc", back.strAsteroidName);
+                Assert.Null(back.dblStarMagR);
+                Assert.Equal(12.1, back.dblStarMagB);
+                Assert.Equal(0.01 * 15 * Math.Cos(back.dblDE), back.dbldRA, 12);
+                Assert.Equal(19.5, back.dblMidTime);
+            });
         }
 
         [Fact]
