@@ -161,7 +161,7 @@ namespace OccUtil
 
             // The Julian date comes from DateToJD, and T counts Julian centuries from JD 2451545.
             dblJD = DateToJD(dteDate);
-            dblT = (dblJD - 2451545) / 36525;
+            dblT = (dblJD - Time.jd_J2000) / 36525;
 
             // dblMeanMoon, dblMeanSun and dbllonLunar are the angular arguments of the nutation
             // series below. Each is a polynomial in T given in degrees and then converted to
@@ -978,7 +978,7 @@ namespace OccUtil
             sd = Math.Sin(dblTemp);
 
             // radial motion per year
-            dblVRRat = dblVR * dblPlx * 4.84813681109536E-09;
+            dblVRRat = dblVR * dblPlx * Trig.MAS2RAD;
             // Radial velocity times parallax, divided by dblRadAU, is the relative change in
             // distance per unit of Years, the radial term of the space motion.
             dblVRRat = dblVRRat / dblRadAU;
@@ -1065,7 +1065,7 @@ namespace OccUtil
             if (plx == 0)
                 VR = 0;
             else
-                VR = dblV2 * dblRadAU / (plx.Value * 4.84813681109536E-09);
+                VR = dblV2 * dblRadAU / (plx.Value * Trig.MAS2RAD);
 
             // Inputs that were null give null outputs, so the working defaults never reach the
             // caller as if they were measurements.

@@ -56,12 +56,12 @@ namespace OccUtil
     FileInfo fi = new FileInfo(strFP);
     // Every record is exactly 25 bytes, so any remainder means the file is not of this format. For
     // example, 2,500 bytes gives 100 records, while 2,510 is rejected.
-    if (fi.Length % 25 != 0)
+    if (fi.Length % RecordSize != 0)
     {
       ArgumentException ae = new ArgumentException("Filelength not correct for Occult asteroid element file.");
       throw ae;
     }
-    Count = (Int64)(Math.Floor((double)(fi.Length / 25)));
+    Count = fi.Length / RecordSize;
     try
     {
       using (FileStream fs = File.Open(strFP, FileMode.Open, FileAccess.Read, FileShare.Read))

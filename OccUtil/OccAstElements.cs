@@ -826,7 +826,7 @@ namespace OccUtil {
             // A record must be exactly 25 characters. Decode reads the number from columns 0 to 6,
             // the maximum diameter from 8 to 14, the minimum from 15 to 21, and the source from 22
             // to 23.
-            if (strRecord.Length != 25) throw new ArgumentException ("Decode error: input string wrong length for Occult Asteroid diameter record.");
+            if (strRecord.Length != OccAstDiamFile.RecordSize) throw new ArgumentException ("Decode error: input string wrong length for Occult Asteroid diameter record.");
             // extract whole record fields as strings from record, convert blank values to null
             string strNum = strRecord.Substring ( 0,  7).Trim();
             // A blank number becomes 0, the unnumbered marker, as in OccAstRecord.Decode.

@@ -85,10 +85,10 @@ namespace OccUtil
         public int CompareTo(OccAstObservation otherEvent)
         {
             // Get tick count of seconds (System.DateTime counts ticks of 100ns)
-            long lngThisTick = (this.dteEventDay.AddHours(this.EventHr).Ticks / (long)(10000000));
+            long lngThisTick = (this.dteEventDay.AddHours(this.EventHr).Ticks / 10000000);
             // otherEvent is dereferenced without a check, so comparing against null, or sorting a
             // list that holds a null entry, throws.
-            long lngOtherTick = (otherEvent.dteEventDay.AddHours(otherEvent.EventHr).Ticks / (long)(10000000));
+            long lngOtherTick = (otherEvent.dteEventDay.AddHours(otherEvent.EventHr).Ticks / 10000000);
 
             // Ticks are 100 ns, so dividing by 10,000,000 keeps whole seconds since the DateTime
             // epoch and drops any fraction. Two events 0.4 s apart therefore compare as equal. The

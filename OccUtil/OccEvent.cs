@@ -2314,7 +2314,7 @@ namespace OccUtil
 					// 6378.14, Earth's equatorial radius in km, and divided by 3600. With dX 0.3
 					// and dY 0.4 that gives 0.5 * 6378.14 / 3600 = 0.8859 km/s.
 					writer.WriteLine(string.Format("    * approx speed of asteroid's shadow [km/s]: {0:0.0000}",
-						Math.Sqrt(occ.dbldX*occ.dbldX + occ.dbldY*occ.dbldY) * 6378.14/3600));
+						Math.Sqrt(occ.dbldX*occ.dbldX + occ.dbldY*occ.dbldY) * Astronomy.cBess_a/3600));
 					writer.WriteLine("    * website for maps:");
 					writer.WriteLine("          http://www.occultations.example");
 					writer.WriteLine();

@@ -36,9 +36,9 @@ namespace OccUtil
                 SB.Append(",0.0");
             else
             {
-                // 0.0174532925199433 is pi/180, so this is cos(DE). For example, pmRA 15 at DE 60
+                // Trig.DEG2RAD is pi/180, so this is cos(DE). For example, pmRA 15 at DE 60
                 // degrees gives 15 / 0.5 / 15000 = 0.002.
-                dummy = Math.Cos(DE * 0.0174532925199433);
+                dummy = Math.Cos(DE * Trig.DEG2RAD);
                 double pmRAs = (double)pmRA / dummy;
                 pmRAs /= 15000.0;
                 SB.Append(string.Format(",{0}", pmRAs));

@@ -56,7 +56,7 @@ namespace OccUtil
             double dblSpeed, dblDistance;
             // Delta is in AU; the km distance is used below to convert the star and asteroid sizes
             // between mas and km.
-            dblDistance = occRecord.dblDelta * 1.4959787e8; // AU to KM
+            dblDistance = occRecord.dblDelta * Astronomy.cAUkm; // AU to KM
             double dblP1, dblZ1, dblQ1, dblQ2, dblZ2, dblP2, dblU1, dblU2;
             double dblAxx, dblAxy, dblAct, dblUnc;
             double dblSM, dblSm, dblSPA, dblAdRA, dblAdEC, dblSwRA;
