@@ -357,24 +357,24 @@ namespace OccUtil
             // is appended to the description after the observer's first name.
             StringBuilder sbKML = new StringBuilder();
             sbKML.Append(strOffset + "<Placemark>\r\n");
-            string ePath;
+            string strItem;
             // A positive report has D or R in either case; its label gets the time of each coded
             // event that also has a UT.
             if ((D_EventCode == "D" || D_EventCode == "d")
                 || (R_EventCode == "R" || R_EventCode == "r"))
             {
-                ePath = "(+)";
+                strItem = "(+)";
                 if ((D_EventCode == "D" || D_EventCode == "d") && D_UT.HasValue)
                 {
                     // UT hours are added to a fixed base date only to format them; for example
                     // 13.5 gives " D 13:30:00 ", and a time of 24 hours or more wraps to the next
                     // day.
-                    ePath += String.Format(" D {0:HH}:{0:mm}:{0:ss} ",
+                    strItem += String.Format(" D {0:HH}:{0:mm}:{0:ss} ",
                         new DateTime(2000, 1, 1).AddHours(D_UT.Value));
                 }
                 if ((R_EventCode == "R" || R_EventCode == "r") && R_UT.HasValue)
                 {
-                    ePath += String.Format(" R {0:HH}:{0:mm}:{0:ss} ",
+                    strItem += String.Format(" R {0:HH}:{0:mm}:{0:ss} ",
                         new DateTime(2000, 1, 1).AddHours(R_UT.Value));
                 }
             }
@@ -382,15 +382,15 @@ namespace OccUtil
             {
                 // Only an uppercase "P" in either code gives the "(p)" label, and only when no D
                 // or R code is present.
-                ePath = "(p)";
+                strItem = "(p)";
             }
             else
             {
-                ePath = "(-)";
+                strItem = "(-)";
             }
             // The name and event text sit in a CDATA section so that markup characters in them
             // don't break the XML; the prefix sits outside it.
-            sbKML.Append(strOffset + "  <description>" + ePath + "<![CDATA[" + Name1 + ": " + strEvent
+            sbKML.Append(strOffset + "  <description>" + strItem + "<![CDATA[" + Name1 + ": " + strEvent
                 + "]]></description>\r\n");
             // A null SeqNum prints as an empty name.
             sbKML.Append(strOffset + "  <name>" + SeqNum.ToString() + "</name>\r\n");
@@ -400,13 +400,13 @@ namespace OccUtil
             // then anything else.
             if ((D_EventCode == "D" || D_EventCode == "d")
                 || (R_EventCode == "R" || R_EventCode == "r"))
-                ePath = "ff0000ff";
+                strItem = "ff0000ff";
             else
                 if (D_EventCode == "P" || R_EventCode == "P")
-                    ePath = "ff00ff00";
+                    strItem = "ff00ff00";
                 else
-                    ePath = "ffffffff";
-            sbKML.Append(strOffset + "      <color>" + ePath + "</color>\r\n");
+                    strItem = "ffffffff";
+            sbKML.Append(strOffset + "      <color>" + strItem + "</color>\r\n");
             sbKML.Append(strOffset + "    </IconStyle>\r\n");
             sbKML.Append(strOffset + "  </Style>\r\n");
             sbKML.Append(strOffset + "  <Point>\r\n");

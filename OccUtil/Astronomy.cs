@@ -717,7 +717,7 @@ namespace OccUtil
             dblMu = Math.Sin(DE);
 
             // get min dist in time span.
-            double dummy;
+            double dblMidHour;
             double T, dblZetaPrime;
             double theTime;
 
@@ -829,8 +829,8 @@ namespace OccUtil
                 // uses the previous iteration's distance.
                 if (Math.Abs(dblH2) < .1 / 3600.0)
                 { // .1 seconds
-                    double blah = Math.Sqrt(dblY1 * dblY1 + dblY2 * dblY2);
-                    if (Math.Abs(blah - dblMinDist) < .1 / cBess_a) blnConverged = true;
+                    double dblDist = Math.Sqrt(dblY1 * dblY1 + dblY2 * dblY2);
+                    if (Math.Abs(dblDist - dblMinDist) < .1 / cBess_a) blnConverged = true;
                 }
                 dblMinDist = Math.Sqrt(dblY1 * dblY1 + dblY2 * dblY2);
 
@@ -881,13 +881,13 @@ namespace OccUtil
             {
                 while (Math.Abs(dblH0 - MinH) > .1/ 3600.0)
                 { // .1 second difference
-                    dummy = (dblH0 + MinH) /2;
-                    dblH0old = dblHAngle + dummy * cMu;
+                    dblMidHour = (dblH0 + MinH) /2;
+                    dblH0old = dblHAngle + dblMidHour * cMu;
                     dblZeta = dblBigMu * dblMu + dblBigRho * dblCosSinMu * Math.Cos(dblH0old);
                     if (dblZeta <= 0)
-                        dblH0 = dummy;
+                        dblH0 = dblMidHour;
                     else
-                        MinH = dummy;
+                        MinH = dblMidHour;
                 }
             }
 

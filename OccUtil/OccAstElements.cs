@@ -768,23 +768,23 @@ namespace OccUtil {
                 fs = null;
             }
             else if (FileType == FileTypes.CSV) {
-                StreamWriter sr;
+                StreamWriter sw;
                 // The CSV file is recreated from scratch: the header first, then one line per
                 // record.
-                try {sr = new StreamWriter (strOccFP, false);} // overwrite
+                try {sw = new StreamWriter (strOccFP, false);} // overwrite
                 catch (Exception exc) {
                    throw new Exception ("Error opening Asteroid element file for write <" + exc.Message + ">");
                 }
-                sr.WriteLine (OccAstRecord.CSV_Header);
+                sw.WriteLine (OccAstRecord.CSV_Header);
                 for (int Cnt = 0; Cnt < lstElements.Count; Cnt++) {
                     try {strRecord = lstElements[Cnt].Encode (FileTypes.CSV);}
                     catch (Exception exc) {
-                       sr.Close();
+                       sw.Close();
                        throw new IOException ("Error encoding asteroid element record <" + exc.Message + ">.");
                     }
-                    sr.WriteLine (strRecord);
+                    sw.WriteLine (strRecord);
                 }
-                sr.Close();
+                sw.Close();
             }
             else throw new Exception ("Unknown file type.");
         } // WriteAll

@@ -60,7 +60,7 @@ public void FromXMLe(xElement xmlObs) {
 
   List<string> fields;
   string strFld;
-  string dblFld1;
+  string strFld1;
 
   double dblHour;
   double dblDeg;
@@ -69,8 +69,8 @@ public void FromXMLe(xElement xmlObs) {
   
 
   if( xmlObs.tag != "Observer") {
-    ArgumentException xracAE = new System.ArgumentException("XML object is not an Observer.");
-    throw xracAE;
+    ArgumentException ae = new System.ArgumentException("XML object is not an Observer.");
+    throw ae;
   }
 
 
@@ -225,23 +225,23 @@ public void FromXMLe(xElement xmlObs) {
         // gives 12 + 34/60 + 56.78/3600 ≈ 12.58244 hours.
         strFld = fields[0];
         try {
-          dblFld1 = strFld.Substring(0,2).Trim();
-          if(dblFld1.Length == 0){ 
+          strFld1 = strFld.Substring(0,2).Trim();
+          if(strFld1.Length == 0){ 
             dblHour = 0.0;
           } else {
-            dblHour = Double.Parse(dblFld1);
+            dblHour = Double.Parse(strFld1);
           }
-          dblFld1 = strFld.Substring(3,2).Trim();
-          if(dblFld1.Length == 0){ 
+          strFld1 = strFld.Substring(3,2).Trim();
+          if(strFld1.Length == 0){ 
             dblMin = 0.0;
           } else {
-            dblMin = Double.Parse(dblFld1);
+            dblMin = Double.Parse(strFld1);
           }
-          dblFld1 = strFld.Substring(6).Trim();
-          if(dblFld1.Length == 0 || dblFld1 == "."){ 
+          strFld1 = strFld.Substring(6).Trim();
+          if(strFld1.Length == 0 || strFld1 == "."){ 
             dblSec = 0.0;
           } else {
-            dblSec = Double.Parse(dblFld1);
+            dblSec = Double.Parse(strFld1);
           }
 
         } catch {
@@ -277,23 +277,23 @@ public void FromXMLe(xElement xmlObs) {
         // Uses the same columns and conversion as the D time above.
         strFld = fields[0];
         try {
-          dblFld1 = strFld.Substring(0,2).Trim();
-          if(dblFld1.Length == 0){ 
+          strFld1 = strFld.Substring(0,2).Trim();
+          if(strFld1.Length == 0){ 
             dblHour = 0.0;
           } else {
-            dblHour = Double.Parse(dblFld1);
+            dblHour = Double.Parse(strFld1);
           }
-          dblFld1 = strFld.Substring(3,2).Trim();
-          if(dblFld1.Length == 0){ 
+          strFld1 = strFld.Substring(3,2).Trim();
+          if(strFld1.Length == 0){ 
             dblMin = 0.0;
           } else {
-            dblMin = Double.Parse(dblFld1);
+            dblMin = Double.Parse(strFld1);
           }
-          dblFld1 = strFld.Substring(6).Trim();
-          if(dblFld1.Length == 0 || dblFld1 == "."){ 
+          strFld1 = strFld.Substring(6).Trim();
+          if(strFld1.Length == 0 || strFld1 == "."){ 
             dblSec = 0.0;
           } else {
-            dblSec = Double.Parse(dblFld1);
+            dblSec = Double.Parse(strFld1);
           }
 
         } catch {

@@ -29,7 +29,7 @@ namespace OccUtil
             SB.Append("," + Epoch.ToString());
             double Secs;
             int Deg, Mins;
-            double dummy;
+            double cosDE;
             Trig.DegToHMS(RA, out Deg, out Mins, out Secs);
             SB.Append(string.Format(",{0:00},{1:00},{2:00.0000000}", Deg, Mins, Secs));
             if (pmRA==null)
@@ -38,8 +38,8 @@ namespace OccUtil
             {
                 // Trig.DEG2RAD is pi/180, so this is cos(DE). For example, pmRA 15 at DE 60
                 // degrees gives 15 / 0.5 / 15000 = 0.002.
-                dummy = Math.Cos(DE * Trig.DEG2RAD);
-                double pmRAs = (double)pmRA / dummy;
+                cosDE = Math.Cos(DE * Trig.DEG2RAD);
+                double pmRAs = (double)pmRA / cosDE;
                 pmRAs /= 15000.0;
                 SB.Append(string.Format(",{0}", pmRAs));
             }
