@@ -937,7 +937,6 @@ namespace OccUtil
                                         out double? ra, out double? de, out double? plx, out double? uRAs, out double? uDE, out double? VR)
         {
             double dblPlx, dblVR;
-            double[] ept = new double[3];
             double[] u0 = new double[3];
             double[] p0 = new double[3];
             double[] q0 = new double[3];
@@ -948,10 +947,9 @@ namespace OccUtil
             double[] p = new double[3];
             double[] q = new double[3];
             double[] mu = new double[3];
-            double sr, cr, sd, cd, sra, cra;
+            double sd, cd, sra, cra;
             double dblM, dblTemp;
             double dblRadAU = 4.740470446; // km/sec per AU/year;
-            double dblTemp0;
 
             // RA, DE and Years are required. Missing proper motions default to zero, and missing
             // parallax or radial velocity are replaced by working values. Missing inputs are later

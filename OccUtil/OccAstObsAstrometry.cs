@@ -95,7 +95,7 @@ namespace OccUtil
                             // catch rethrows it as an ArgumentException quoting the raw content.
                             dteObs = (new DateTime(intYear, intMonth, intDay)).AddHours(dblHour);
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             throw new ArgumentException("Error parsing <Date> fields of <Event>: [" + p.content + "]");
                         }

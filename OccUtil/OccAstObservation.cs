@@ -152,7 +152,7 @@ namespace OccUtil
                             dteEventDay = new DateTime(intYear, intMonth, intDay);
                             this.EventHr = dblHr;
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             throw new ArgumentException("Error parsing <Date> fields of <Event>: [" + p.content + "]");
                         }
@@ -180,7 +180,7 @@ namespace OccUtil
                             else
                                 dteAdded = new DateTime(intYear, intMonth, intDay);
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             throw new ArgumentException("Error parsing <Added> fields of <Event>: [" + p.content + "]");
                         }
@@ -206,7 +206,7 @@ namespace OccUtil
                             else
                                 dteLastEdited = new DateTime(intYear, intMonth, intDay);
                         }
-                        catch (Exception e)
+                        catch (Exception)
                         {
                             throw new ArgumentException("Error parsing <LastEdited> fields of <Event>: [" + p.content + "]");
                         }

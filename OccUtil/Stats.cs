@@ -188,7 +188,7 @@ namespace OccUtil
         /// <returns>Cumulative Probability</returns>
         public static double NormalPDF(double X)
         {
-            double dblZ, dblRaw;
+            double dblZ;
             const double dblA0 = 0.31938153;
             const double dblA1 = -0.356563782;
             const double dblA2 = 1.781477937;

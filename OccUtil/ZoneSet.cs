@@ -38,7 +38,7 @@ namespace OccUtil
         public ZoneSet(int LatSize, int LongSize)
         {
             int i1, i2;
-            int i3, i4;
+            int i3;
             int intLat, intLong, LongStart;
             int LatCnt, LongCnt;
 
