@@ -23,7 +23,6 @@ using System.Text.RegularExpressions;
 using System.Runtime.CompilerServices;
 
 using System.Web.Script.Serialization;
-using System.Linq;
 using System.Globalization;
 using Excel = Microsoft.Office.Interop.Excel;
 
@@ -708,7 +707,6 @@ namespace AstRepToXML
             ReportEntry entry;
             OccObsEvent oEvent;
             OccObsReport oReport;
-            string strTemp;
             int iYear, iMonth, iDay, iHr, iMin;
             double iSec;
             string strValue;
@@ -742,8 +740,7 @@ namespace AstRepToXML
                 // and is reported as a D29 extraction error. An empty D29 gives null and simply
                 // means not ttoa.
                 sheetExcel = bookExcel.Worksheets["DATA"];
-                var vstrValue = sheetExcel.Cells[29, "D"].Value;
-                strValue = vstrValue;  //Vital conversion
+                strValue = sheetExcel.Cells[29, "D"].Value;  //Vital conversion
             }
             catch (Exception e)
             {
@@ -758,13 +755,10 @@ namespace AstRepToXML
             oEvent = new OccObsEvent();
             try
             {
-                double dpcValue;
                 // Range values come back as dynamic. Assigning one to a double inside the try
                 // makes a text or empty cell fail here, so it is reported as a parse error for
                 // that field.
-                var vortdTemp = bookExcel.Names.Item("_Year").RefersToRange.Value;
-                dpcValue = vortdTemp;
-                dTemp = dpcValue;
+                dTemp = bookExcel.Names.Item("_Year").RefersToRange.Value;
             }
             catch
             {
@@ -776,8 +770,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Month").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Month").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -797,10 +790,7 @@ namespace AstRepToXML
 
             try
             {
-                double dpcValue;
-                var vortdTemp = bookExcel.Names.Item("_Day").RefersToRange.Value;
-                dpcValue = vortdTemp;
-                dTemp = dpcValue;
+                dTemp = bookExcel.Names.Item("_Day").RefersToRange.Value;
             }
             catch
             {
@@ -810,10 +800,7 @@ namespace AstRepToXML
 
             try
             {
-                double dpcValue;
-                var vortdTemp = bookExcel.Names.Item("_PHour").RefersToRange.Value;
-                dpcValue = vortdTemp;
-                dTemp = dpcValue;
+                dTemp = bookExcel.Names.Item("_PHour").RefersToRange.Value;
             }
             catch
             {
@@ -823,10 +810,7 @@ namespace AstRepToXML
 
             try
             {
-                double dpcValue;
-                var vortdTemp = bookExcel.Names.Item("_PMin").RefersToRange.Value;
-                dpcValue = vortdTemp;
-                dTemp = dpcValue;
+                dTemp = bookExcel.Names.Item("_PMin").RefersToRange.Value;
             }
             catch
             {
@@ -836,10 +820,7 @@ namespace AstRepToXML
 
             try
             {
-                double dpcValue;
-                var vortdTemp = bookExcel.Names.Item("_PSec").RefersToRange.Value;
-                dpcValue = vortdTemp;
-                dTemp = dpcValue;
+                dTemp = bookExcel.Names.Item("_PSec").RefersToRange.Value;
             }
             catch
             {
@@ -868,8 +849,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_AstName").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_AstName").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -882,8 +862,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_StarCat").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_StarCat").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -910,8 +889,7 @@ namespace AstRepToXML
             oReport = new OccObsReport();
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_PosNeg").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_PosNeg").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -927,8 +905,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Miss").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Miss").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -946,8 +923,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_SecondStar").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_SecondStar").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -962,8 +938,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Observer").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Observer").RefersToRange.Value;  //Vital conversion
             }
             catch (Exception e)
             {
@@ -978,8 +953,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Mialto").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Mialto").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -990,8 +964,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Location").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Location").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1005,8 +978,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_LatType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_LatType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1065,8 +1037,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_NorS").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_NorS").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1090,8 +1061,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_LonType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_LonType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1148,8 +1118,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_EorW").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_EorW").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1183,8 +1152,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_AltType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_AltType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1196,8 +1164,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Datum").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Datum").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1216,8 +1183,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_ScopeType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_ScopeType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1254,8 +1220,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_AppType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_AppType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1267,8 +1232,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_TimeMethod").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_TimeMethod").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1286,8 +1250,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_VTI_Type").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_VTI_Type").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1298,8 +1261,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_TimeSource").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_TimeSource").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1318,8 +1280,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_CamType").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_CamType").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1330,8 +1291,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Stability").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Stability").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1348,8 +1308,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Cloud").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Cloud").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1384,8 +1343,7 @@ namespace AstRepToXML
 
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Remark1").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Remark1").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1396,8 +1354,7 @@ namespace AstRepToXML
             sbComments = new StringBuilder(strValue);
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Remark2").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Remark2").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1406,8 +1363,7 @@ namespace AstRepToXML
             if (strValue != null) sbComments.Append(strValue);
             try
             {
-                var vstrTemp = bookExcel.Names.Item("_Remark3").RefersToRange.Value;
-                strValue = vstrTemp;  //Vital conversion
+                strValue = bookExcel.Names.Item("_Remark3").RefersToRange.Value;  //Vital conversion
             }
             catch
             {
@@ -1426,8 +1382,7 @@ namespace AstRepToXML
                 // instead of the standard ones.
                 try
                 {
-                    var vstrTemp = bookExcel.Names.Item("_").RefersToRange.Value;
-                    strValue = vstrTemp;  //Vital conversion
+                    strValue = bookExcel.Names.Item("_").RefersToRange.Value;  //Vital conversion
                 }
                 catch (Exception e)
                 {
